@@ -5,6 +5,15 @@ namespace RalsaRo
         public class InterfaceRequest
         {
                 /// <summary>
+                /// What an onfinish callback returns: Succes keeps the request, Retreat removes it.
+                /// </summary>
+                public enum FunctionReturnValues : uint
+                {
+                        Succes = 0,
+                        Retreat = 1
+                }
+
+                /// <summary>
                 /// The list is singly linked through this field. InsertAtEnd and InsertNext
                 /// overwrite it.
                 /// </summary>

@@ -467,13 +467,13 @@ namespace RalsaRo
                 
                 // Apply Read variables
                 // registers 0 - 27
-                data.ModbusAddr = (UInt16)(_ReadData[(UInt16)fibremini_index_t.iSensorType]);
-                data.SenType = (UInt16)(_ReadData[(UInt16)fibremini_index_t.iSensorType]);
+                data.ModbusAddr = (byte)(_ReadData[(UInt16)fibremini_index_t.iSensorType]);
+                data.SenType = (byte)(_ReadData[(UInt16)fibremini_index_t.iSensorType]);
                 data.SerialNo = (UInt32)(_ReadData[(UInt16)(fibremini_index_t.iSerialNo + 3)] << 24) +
                                     (UInt32)(_ReadData[(UInt16)(fibremini_index_t.iSerialNo + 2)] << 16) +
                                     (UInt32)(_ReadData[(UInt16)(fibremini_index_t.iSerialNo + 1)] << 8) +
                                     (UInt32)(_ReadData[(UInt16)(fibremini_index_t.iSerialNo)]);
-                data.SenFOV = (UInt16)(_ReadData[(UInt16)(fibremini_index_t.iSensorFOV)]);
+                data.SenFOV = (byte)(_ReadData[(UInt16)(fibremini_index_t.iSensorFOV)]);
                 data.Temperature = (float)((Int16)((_ReadData[(UInt32)fibremini_index_t.iUnfilteredTemp + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iUnfilteredTemp])) / 10;
                 data.SensorTemp = (float)((Int16)((_ReadData[(UInt32)fibremini_index_t.iSensorTemp + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iSensorTemp]))/10;
                 data.MaxTemp = (float)((Int16)((_ReadData[(UInt32)fibremini_index_t.iMaxTemp + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iMaxTemp]))/10;

@@ -124,7 +124,7 @@ namespace RalsaRo
 
             //Reset the slave
             var Reset = new InterfaceRequest();
-            Reset.command = (byte) Commands.Reset;
+            Reset.command = (byte) Interface_Commands.MB_UC;
             Reset.slave = SlaveAddress;
             Reset.repeat = false;
             Reset.attempt = 0;
@@ -141,7 +141,7 @@ namespace RalsaRo
             /*
              * R1
              */
-            R1.command = (byte) Commands.ReadHoldingRegisters;
+            R1.command = (byte) Interface_Commands.MB_RD;
             R1.slave = SlaveAddress;
             R1.address1 = 0;
             R1.data1 = _ReadData;
@@ -158,7 +158,7 @@ namespace RalsaRo
             Calibration
             */
             var Cal = new InterfaceRequest();
-            Cal.command = (byte) Commands.ReadHoldingRegisters;
+            Cal.command = (byte) Interface_Commands.MB_RD;
             Cal.slave = SlaveAddress;
             Cal.address1 = 0X0020;
             Cal.data1 = _CalReadData;
@@ -227,7 +227,7 @@ namespace RalsaRo
             //Emissivity
             var R2 = new InterfaceRequest();
             R2.slave = _SlaveAddress;
-            R2.command = (byte)Commands.WriteRegisters;
+            R2.command = (byte)Interface_Commands.MB_MW;
             R2.data2 = _WriteData;
             R2.index2 = (byte)pyrobus_index_t.iEmissivity;
             R2.address2 = (byte)pyrobus_address_t.aEmissivity;
@@ -239,7 +239,7 @@ namespace RalsaRo
             //Reflected Temperature and SysStatus
             var R3 = new InterfaceRequest();
             R3.slave = _SlaveAddress;
-            R3.command = (byte)Commands.WriteRegisters;
+            R3.command = (byte)Interface_Commands.MB_MW;
             R3.data2 = _WriteData;
             R3.index2 = (byte)pyrobus_index_t.iReflectedTemp;
             R3.address2 = (byte)pyrobus_address_t.aReflectedTemp;
@@ -275,7 +275,7 @@ namespace RalsaRo
             var R1 = new InterfaceRequest();
 
             R1.slave = _SlaveAddress;
-            R1.command = (byte)Commands.WriteRegisters;
+            R1.command = (byte)Interface_Commands.MB_MW;
             R1.data2 = _CalWriteData;
             R1.index2 = (byte)pyrobus_index_t.iSensorid;
             R1.address2 = (byte)pyrobus_address_t.aSensorid;
@@ -304,7 +304,7 @@ namespace RalsaRo
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
-            R1.command = (byte)Commands.WriteRegisters;
+            R1.command = (byte)Interface_Commands.MB_MW;
             R1.data2 = _CalWriteData;
             R1.index2 = (byte)pyrobus_cal_index_t.iGain;
             R1.address2 = (byte)pyrobus_cal_address_t.aGain;
@@ -329,7 +329,7 @@ namespace RalsaRo
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
-            R1.command = (byte)Commands.WriteRegisters;
+            R1.command = (byte)Interface_Commands.MB_MW;
             R1.data2 = _CalWriteData;
             R1.index2 = (byte)pyrobus_cal_index_t.iGain;
             R1.address2 = (byte)pyrobus_cal_address_t.aGain;
@@ -351,7 +351,7 @@ namespace RalsaRo
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
-            R1.command = (byte)Commands.SingleWrite;
+            R1.command = (byte)Interface_Commands.MB_WR;
             R1.data2 = _CalWriteData;
             R1.index2 = (byte)pyrobus_cal_index_t.iMode;
             R1.address2 = (byte)pyrobus_cal_address_t.aMode;
@@ -430,7 +430,7 @@ namespace RalsaRo
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
-            R1.command = (byte)Commands.WriteRegisters;
+            R1.command = (byte)Interface_Commands.MB_MW;
             R1.data2 = _WriteData;
             R1.index2 = (byte)pyrobus_index_t.iSystemStatus;
             R1.address2 = (byte)pyrobus_address_t.aSystemStatus;
@@ -454,7 +454,7 @@ namespace RalsaRo
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
-            R1.command = (byte)Commands.SingleWrite;
+            R1.command = (byte)Interface_Commands.MB_WR;
             R1.data2 = _WriteData;
             R1.index2 = (byte)pyrobus_index_t.iModbusAddr;
             R1.address2 = (byte)pyrobus_address_t.aModbusAddr;

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace PelbeDex
+{
+    public class ModbusStats : Form
+    {
+    }
+}
