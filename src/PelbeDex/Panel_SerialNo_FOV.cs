@@ -299,7 +299,7 @@ namespace PelbeDex
             this.label9.ForeColor = System.Drawing.Color.White;
             this.label9.Location = new System.Drawing.Point(260, 10);
             this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(369, 24);
+            this.label9.Size = new System.Drawing.Size(369, 26);
             this.label9.TabIndex = 43;
             this.label9.Text = "..";
             this.label9.TextAlign = System.Drawing.ContentAlignment.TopRight;

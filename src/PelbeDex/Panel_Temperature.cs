@@ -459,7 +459,7 @@ namespace PelbeDex
             this.label9.ForeColor = System.Drawing.Color.White;
             this.label9.Location = new System.Drawing.Point(260, 10);
             this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(369, 24);
+            this.label9.Size = new System.Drawing.Size(369, 26);
             this.label9.TabIndex = 15;
             this.label9.Text = "..";
             this.label9.TextAlign = System.Drawing.ContentAlignment.TopRight;
@@ -471,7 +471,7 @@ namespace PelbeDex
             this.label1.ForeColor = System.Drawing.Color.White;
             this.label1.Location = new System.Drawing.Point(0, 125);
             this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(640, 147);
+            this.label1.Size = new System.Drawing.Size(640, 176);
             this.label1.TabIndex = 0;
             this.label1.Text = "123.4°C";
             this.label1.TextAlign = System.Drawing.ContentAlignment.TopRight;
