@@ -103,7 +103,7 @@ namespace PelbeDex
                             // Each list position is the code the device stores, so the items must
                             // keep their order. Apply writes the index back, e.g. "PM4851" is sent
                             // as 6.
-                            comboBox2.SelectedIndex = (ushort)_device.Get("SenType");
+                            comboBox2.SelectedIndex = Convert.ToUInt16(_device.Get("SenType"));
                             // Any type other than "Unprog" at index 0 locks the type box, so a
                             // type can only be chosen while the sensor is unprogrammed.
                             if (comboBox2.SelectedIndex != 0)
@@ -112,7 +112,7 @@ namespace PelbeDex
                             }
                             // This index refers to the model-specific FOV list built above, not to
                             // one fixed list.
-                            comboBox1.SelectedIndex = (ushort)_device.Get("SenFOV");
+                            comboBox1.SelectedIndex = Convert.ToUInt16(_device.Get("SenFOV"));
                             // Pads to at least six digits, e.g. 42 shows as "000042".
                             textBox1.Text = String.Format("{0:D6}", (uint)_device.Get("SerialNo"));
                         }

@@ -61,6 +61,8 @@ namespace PelbeDex
             if (MainMenuStrip.Visible)
                 bar = MainMenuStrip.Height;
 
+            modbus_stats_form.SetPortList(updated_port_list);
+
             /* Remove message screen */
             if (sensor_panel != null)
             {
@@ -482,12 +484,12 @@ namespace PelbeDex
                 {
 
                     // Only the first panel is logged, and the 'as' casts expect a
-                    // SensorPanel_ExTemp whose device is a PelbemexPyroMiniBus. The columns are
-                    // sensor temperature, V_OTS and V_OTS2, with five decimals each.
+                    // SensorPanel_PyroMiniBus whose device is a PelbemexPyroMiniBus. The columns
+                    // are sensor temperature, V_OTS and V_OTS2, with five decimals each.
                     writer.WriteLine(
-                                     String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_ExTemp)._device as RalsaRo.PelbemexPyroMiniBus).data.SensorTemp) +
-                                    "," + String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_ExTemp)._device as RalsaRo.PelbemexPyroMiniBus).caldata.V_OTS) +
-                                    "," + String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_ExTemp)._device as RalsaRo.PelbemexPyroMiniBus).caldata.V_OTS2)
+                                     String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_PyroMiniBus)._device as RalsaRo.PelbemexPyroMiniBus).data.SensorTemp) +
+                                    "," + String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_PyroMiniBus)._device as RalsaRo.PelbemexPyroMiniBus).caldata.V_OTS) +
+                                    "," + String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_PyroMiniBus)._device as RalsaRo.PelbemexPyroMiniBus).caldata.V_OTS2)
                       );
 
 

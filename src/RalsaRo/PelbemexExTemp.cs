@@ -469,7 +469,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 6;
+            ir.command = 16;
             ir.data2 = this._CalWriteData;
             ir.index2 = (int)extemp_cal_index_t.ikA;
             ir.address2 = (int)extemp_cal_address_t.akA;

@@ -219,19 +219,67 @@ namespace RalsaRo
         /* ----------- */
         /* write data  */
         /* ----------- */
+        /// <summary>
+        /// Queues a one-shot write of quantity registers from data[index] (low byte first) to
+        /// address.
+        /// </summary>
+        protected void QueueWrite(byte[] data, int index, ushort address, ushort quantity)
+        {
+            InterfaceRequest req = new InterfaceRequest();
+            req.command = 16;
+            req.slave = _SlaveAddress;
+            req.address2 = address;
+            req.data2 = data;
+            req.index2 = (ushort)index;
+            req.quantity2 = quantity;
+            req.onfinish = new InterfaceRequestFunction(ProcessWrite);
+            req.repeat = false;
+            req.attempt = 0;
+            _RequestList.InsertNext(req);
+        }
+
+        /// <summary>
+        /// Registers 6 to 8: reflected compensation on (1) or off (0), reflected temperature in
+        /// tenths and emissivity in ten-thousandths.
+        /// </summary>
         protected void WriteCompensation(float Emissivity, float ReflectedTemp, bool ReflectedTempEnable)
         {
-           
+            ushort reflected = (ushort)Math.Round(ReflectedTemp * 10.0f, 0);
+            ushort emissivity = (ushort)(Emissivity * 10000.0f);
+            _WriteData[(int)fibremini_index_t.iReflectedOnOff] = (byte)(ReflectedTempEnable ? 1 : 0);
+            _WriteData[(int)fibremini_index_t.iReflectedOnOff + 1] = 0;
+            _WriteData[(int)fibremini_index_t.iReflectedTemp] = (byte)reflected;
+            _WriteData[(int)fibremini_index_t.iReflectedTemp + 1] = (byte)(reflected >> 8);
+            _WriteData[(int)fibremini_index_t.iEmissivity] = (byte)emissivity;
+            _WriteData[(int)fibremini_index_t.iEmissivity + 1] = (byte)(emissivity >> 8);
+            QueueWrite(_WriteData, (int)fibremini_index_t.iReflectedOnOff, (ushort)fibremini_address_t.aReflectedOnOff, 3);
         }
 
+        /// <summary>
+        /// Registers 0 to 3: sensor type, FOV, then the serial number low word first.
+        /// </summary>
         public void WriteSerialNo_FOV(byte sentype, byte fov, uint serialno)
         {
-            
+            _WriteData[(int)fibremini_index_t.iSensorType] = sentype;
+            _WriteData[(int)fibremini_index_t.iSensorType + 1] = 0;
+            _WriteData[(int)fibremini_index_t.iSensorFOV] = fov;
+            _WriteData[(int)fibremini_index_t.iSensorFOV + 1] = 0;
+            BitConverter.GetBytes(serialno).CopyTo(_WriteData, (int)fibremini_index_t.iSerialNo);
+            QueueWrite(_WriteData, (int)fibremini_index_t.iSensorType, (ushort)fibremini_address_t.aSensorType, 4);
         }
 
+        /// <summary>
+        /// Registers 9 and 10: the temperatures at 4 mA and 20 mA, in tenths.
+        /// </summary>
         protected void WriteTemperatureRange(float T_Low, float T_High)
         {
-           
+            ushort low = (ushort)Math.Round(T_Low * 10.0f, 0);
+            ushort high = (ushort)Math.Round(T_High * 10.0f, 0);
+            _WriteData[(int)fibremini_index_t.iT_Low] = (byte)low;
+            _WriteData[(int)fibremini_index_t.iT_Low + 1] = (byte)(low >> 8);
+            _WriteData[(int)fibremini_index_t.iT_High] = (byte)high;
+            _WriteData[(int)fibremini_index_t.iT_High + 1] = (byte)(high >> 8);
+            QueueWrite(_WriteData, (int)fibremini_index_t.iT_Low, (ushort)fibremini_address_t.aT_Low, 2);
         }
 
         public void WriteDCC(UInt16 DACA_Lo, UInt16 DACA_Hi)
@@ -239,9 +287,14 @@ namespace RalsaRo
             
         }
 
+        /// <summary>
+        /// Registers 150 to 153: gain then offset, each a float, in the byte order ProcessCal reads.
+        /// </summary>
         public void WriteCalibration(float Gain, float Offset)
         {
-          
+            BitConverter.GetBytes(Gain).CopyTo(_CalWriteData, (int)fibremini_cal_index_t.iGain);
+            BitConverter.GetBytes(Offset).CopyTo(_CalWriteData, (int)fibremini_cal_index_t.iOffset);
+            QueueWrite(_CalWriteData, (int)fibremini_cal_index_t.iGain, (ushort)fibremini_cal_address_t.aGain, 4);
         }
 
         public void WriteMode(PelbemexModbusDevice.mode_t NewMode)
@@ -249,8 +302,21 @@ namespace RalsaRo
             
         }
 
+        /// <summary>
+        /// Registers 18 to 20: hold mode (0 off, 1 valley, 2 peak), hold period and average period
+        /// in tenths of a second; a period of 0 goes out as 1.
+        /// </summary>
         protected void WriteProcessing(float AveragePeriod, float HoldPeriod, ProcessingType HoldMode)
         {
+            ushort hold = HoldPeriod == 0 ? (ushort)1 : (ushort)(HoldPeriod * 10.0f);
+            ushort average = AveragePeriod == 0 ? (ushort)1 : (ushort)(AveragePeriod * 10.0f);
+            _WriteData[(int)fibremini_index_t.iHoldMode] = (byte)HoldMode;
+            _WriteData[(int)fibremini_index_t.iHoldMode + 1] = 0;
+            _WriteData[(int)fibremini_index_t.iHoldPeriod] = (byte)hold;
+            _WriteData[(int)fibremini_index_t.iHoldPeriod + 1] = (byte)(hold >> 8);
+            _WriteData[(int)fibremini_index_t.iAveragePeriod] = (byte)average;
+            _WriteData[(int)fibremini_index_t.iAveragePeriod + 1] = (byte)(average >> 8);
+            QueueWrite(_WriteData, (int)fibremini_index_t.iHoldMode, (ushort)fibremini_address_t.aHoldMode, 3);
         }
 
         protected void WriteModbusAddress(byte ModbusAddress)
@@ -467,7 +533,7 @@ namespace RalsaRo
                 
                 // Apply Read variables
                 // registers 0 - 27
-                data.ModbusAddr = (byte)(_ReadData[(UInt16)fibremini_index_t.iSensorType]);
+                data.ModbusAddr = (byte)(_ReadData[(UInt16)fibremini_index_t.iModbusAddress]);
                 data.SenType = (byte)(_ReadData[(UInt16)fibremini_index_t.iSensorType]);
                 data.SerialNo = (UInt32)(_ReadData[(UInt16)(fibremini_index_t.iSerialNo + 3)] << 24) +
                                     (UInt32)(_ReadData[(UInt16)(fibremini_index_t.iSerialNo + 2)] << 16) +
