@@ -56,6 +56,17 @@ namespace PelbeDex.Tests
             return (memory[at] << 8) | memory[at + 1];
         }
 
+        /// <summary>The 32-bit value in two registers, low word first.</summary>
+        public uint Long(int address)
+        {
+            return (uint)Word(address) | ((uint)Word(address + (_bytes ? 2 : 1)) << 16);
+        }
+
+        public float Float(int address)
+        {
+            return BitConverter.ToSingle(BitConverter.GetBytes(Long(address)), 0);
+        }
+
         public void Pause() { Signal("STOP"); }
         public void Resume() { Signal("CONT"); }
 
@@ -80,6 +91,66 @@ namespace PelbeDex.Tests
                 Application.DoEvents();
                 Thread.Sleep(50);
             }
+        }
+    }
+
+    /// <summary>
+    /// A sensor stand-in of one family with its panel added to a main window as the program
+    /// joins them, once its first readings and calibration are in.
+    /// </summary>
+    sealed class Rig : IDisposable
+    {
+        public readonly SimulatedSensor Sensor;
+        public readonly SplashScreen Splash;
+        public readonly GenericModbusDevice Device;
+
+        public Rig(string family)
+        {
+            Sensor = new SimulatedSensor(family, family == "extemp" ? 125 : 1);
+            if (family == "extemp")
+                Splash = Ui.AddSensor(Sensor.Port, OEM_Info.OEM.ExTemp, null, null);
+            else if (family != "ci5344")
+                Splash = Ui.AddSensor(Sensor.Port, "", Models[family], "1");
+            else
+            {
+                // Sensor List does not offer CI5344 under this OEM; joined here as it would be.
+                Splash = new SplashScreen();
+                Splash.Show();
+                var modbus = new Modbus(Sensor.Port, 19200, System.IO.Ports.Parity.None, System.IO.Ports.StopBits.One, 8, false);
+                var requests = new InterfaceRequestList(modbus);
+                var ports = new[] { new ConnectedPort("", Sensor.Port, modbus, requests, true) };
+                var device = new ConnectedDevice(OEM_Info.OEM.CI5344_Digi, new PelbemexCI5344_Digi(1, requests), 1);
+                ports[0].AddDevice(device);
+                Ui.Call(Splash, "AddSensorPanel", device, ports);
+            }
+            Device = Ui.Field<GenericModbusDevice>(Panel, "_device");
+            Assert.True(Run(() => Device.Get("Gain") != null));
+        }
+
+        static readonly Dictionary<string, string> Models = new Dictionary<string, string>
+        {
+            { "pyrobus", OEM_Info.OEM.PyroBus }, { "pyromini", OEM_Info.OEM.PyroMini },
+            { "pyrominibus", OEM_Info.OEM.PyroMiniBus }, { "fibremini", OEM_Info.OEM.FibreMini },
+        };
+
+        public Control Panel { get { return Ui.Field<UpdateableUserControl[]>(Splash, "sensor_panels")[0]; } }
+
+        /// <summary>Changes page as a page's button does, and returns the page shown.</summary>
+        public T Open<T>(PageListItem page) where T : Control
+        {
+            Ui.Call(Panel, "ChangePage", page);
+            return Ui.Find<T>(Panel);
+        }
+
+        public bool Run(Func<bool> condition, double seconds = 10)
+        {
+            return Ui.Run(Splash, condition, seconds);
+        }
+
+        public void Dispose()
+        {
+            Splash.Dispose();
+            Sensor.Dispose();
         }
     }
 
@@ -127,6 +198,11 @@ namespace PelbeDex.Tests
         public static string Text(Control page, string name)
         {
             return page.Controls.Find(name, true)[0].Text;
+        }
+
+        public static void Type(Control page, string name, string text)
+        {
+            page.Controls.Find(name, true)[0].Text = text;
         }
 
         /// <summary>Runs the action and answers every message box it shows; returns their texts.</summary>
