@@ -37,9 +37,6 @@ namespace PelbeDex
             label4.Visible = label14.Visible = textBox4.Visible = borderWindow4.Visible = _outputB;
             calibrateButton.Visible = label7.Visible = _device.IsType(OEM_Info.OEM.ExTemp);
 
-            TextBox[] boxes = { textBox1, textBox2, textBox3, textBox4 };
-            for (int i = 0; i < (_outputB ? 4 : 2); i++)
-                boxes[i].Text = Code(Names[i]);
 
             UpdateData();
         }
@@ -59,14 +56,22 @@ namespace PelbeDex
             return value == null ? "------" : Convert.ToSingle(value).ToString();
         }
 
+        private readonly string[] _shown = new string[4];
+
         /// <summary>
-        /// Shows the codes the sensor holds now, so a write shows up after the next poll.
+        /// Shows the codes the sensor holds now, so a write shows up after the next poll; a box
+        /// the user has not typed in follows them too.
         /// </summary>
         private void ShowCodes()
         {
             Label[] labels = { label11, label12, label13, label14 };
+            TextBox[] boxes = { textBox1, textBox2, textBox3, textBox4 };
             for (int i = 0; i < (_outputB ? 4 : 2); i++)
+            {
                 labels[i].Text = Code(Names[i]);
+                if (boxes[i].Text == (_shown[i] ?? ""))
+                    boxes[i].Text = _shown[i] = labels[i].Text;
+            }
         }
 
         /// <summary>

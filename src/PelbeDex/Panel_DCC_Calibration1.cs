@@ -9,7 +9,7 @@ namespace PelbeDex
 {
     /// <summary>
     /// Step 1 of the output calibration: the sensor panel has set the output to 4 mA; the loop
-    /// current measured is typed here.
+    /// current measured is typed here and kept for step 2.
     /// </summary>
     public class Panel_DCC_Calibration1 : MiddleClass
     {
@@ -26,12 +26,19 @@ namespace PelbeDex
         }
 
         public Panel_DCC_Calibration1(GenericModbusDevice device, ChangePageDelegate ChangePage, DCC_Calibration_Parameters calparams)
+            : this(device, ChangePage, calparams, 1, 4)
+        {
+        }
+
+        protected Panel_DCC_Calibration1(GenericModbusDevice device, ChangePageDelegate ChangePage, DCC_Calibration_Parameters calparams, int step, int mA)
         {
             InitializeComponent();
 
             _device = device;
             _changepage = ChangePage;
             _calparams = calparams;
+            label6.Text = "Output calibration " + step + " of 2";
+            label1.Text = "The output is set to " + mA + " mA.";
 
             UpdateData();
         }
@@ -50,7 +57,7 @@ namespace PelbeDex
         }
 
         /// <summary>
-        /// Apply
+        /// Next
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
@@ -61,6 +68,14 @@ namespace PelbeDex
                 return;
             }
 
+            Next(reading);
+        }
+
+        /// <summary>
+        /// Keeps the 4 mA reading and goes on to step 2.
+        /// </summary>
+        protected virtual void Next(float reading)
+        {
             _calparams.SetReading_Lo(reading);
             Invoke(this._changepage, PageListItem.P_DCC_Calibration2);
         }
