@@ -43,18 +43,10 @@ namespace PelbeDex.Tests
         [Fact]
         public void Ci5344ShowsItsFilteredTemperatureWhereSensorListWouldJoinIt()
         {
-            using (var sensor = new SimulatedSensor("ci5344", 1))
-            using (var splash = new SplashScreen())
+            using (var rig = new Rig("ci5344"))
             {
-                var modbus = new Modbus(sensor.Port, 19200, System.IO.Ports.Parity.None, System.IO.Ports.StopBits.One, 8, false);
-                var requests = new InterfaceRequestList(modbus);
-                var ports = new[] { new ConnectedPort("", sensor.Port, modbus, requests, true) };
-                var device = new ConnectedDevice(OEM.CI5344_Digi, new PelbemexCI5344_Digi(1, requests), 1);
-                ports[0].AddDevice(device);
-                Ui.Call(splash, "AddSensorPanel", device, ports);
-
-                var page = Ui.Find<Panel_Temperature>(splash);
-                Assert.True(Ui.Run(splash, () => Ui.Text(page, "label1") == "123.2°C"));
+                var page = Ui.Find<Panel_Temperature>(rig.Panel);
+                Assert.True(rig.Run(() => Ui.Text(page, "label1") == "123.2°C"));
             }
         }
 
