@@ -41,14 +41,14 @@ namespace PelbeDex
             return this.DACA_Hi;
         }
 
-        public void Calibrate()
+        public bool Calibrate()
         {
             // Both readings must be set before calibrating; otherwise the stored codes stay
             // unchanged.
             if (this.Reading_Lo == null || this.Reading_Hi == null)
             {
                 MessageBox.Show("Invalid DCC readings!", "DCC Calibration", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
+                return false;
             }
 
             UInt16 Lo;
@@ -75,11 +75,12 @@ namespace PelbeDex
             if (Lo > Hi)
             {
                 MessageBox.Show("DCC calibration out of range!", "DCC Calibration", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
+                return false;
             }
 
             DACA_Lo = Lo;
             DACA_Hi = Hi;
+            return true;
         }
     }
 }

@@ -26,10 +26,8 @@ namespace PelbeDex
         protected override void Next(float reading)
         {
             _calparams.SetReading_Hi(reading);
-            UInt16 lo = _calparams.GetDACA_Lo(), hi = _calparams.GetDACA_Hi();
-            _calparams.Calibrate();
             // Calibrate keeps the codes it refuses, and says why.
-            if (lo == _calparams.GetDACA_Lo() && hi == _calparams.GetDACA_Hi())
+            if (!_calparams.Calibrate())
                 return;
 
             _device.Command("WriteDCC", _calparams.GetDACA_Lo(), _calparams.GetDACA_Hi());

@@ -277,8 +277,8 @@ namespace RalsaRo
 
             // Negative temperatures pass through ushort and are stored as two's complement, so
             // Process reads them back correctly as short.
-            this._WriteData[(int)extemp_index_t.iReflectedTemp + 0] = (byte)((ushort)Math.Round(ReflectedTemp * 10));
-            this._WriteData[(int)extemp_index_t.iReflectedTemp + 1] = (byte)(((ushort)Math.Round(ReflectedTemp * 10)) >> 8);
+            this._WriteData[(int)extemp_index_t.iReflectedTemp + 0] = (byte)((ushort)(short)Math.Round(ReflectedTemp * 10));
+            this._WriteData[(int)extemp_index_t.iReflectedTemp + 1] = (byte)(((ushort)(short)Math.Round(ReflectedTemp * 10)) >> 8);
             if (ReflectedTempEnable)
             {
                 this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)((ushort)this.data.SystemStatus | 0x80);
@@ -315,10 +315,10 @@ namespace RalsaRo
         /// </summary>
         protected void WriteTemperatureRange(float T_Low, float T_High)
         {
-            this._WriteData[(int)extemp_index_t.iT_Low + 0] = (byte)((ushort)Math.Round(T_Low * 10));
-            this._WriteData[(int)extemp_index_t.iT_Low + 1] = (byte)(((ushort)Math.Round(T_Low * 10)) >> 8); 
-            this._WriteData[(int)extemp_index_t.iT_Low + 2] = (byte)((ushort)Math.Round(T_High * 10));
-            this._WriteData[(int)extemp_index_t.iT_Low + 3] = (byte)(((ushort)Math.Round(T_High * 10)) >> 8);
+            this._WriteData[(int)extemp_index_t.iT_Low + 0] = (byte)((ushort)(short)Math.Round(T_Low * 10));
+            this._WriteData[(int)extemp_index_t.iT_Low + 1] = (byte)(((ushort)(short)Math.Round(T_Low * 10)) >> 8); 
+            this._WriteData[(int)extemp_index_t.iT_Low + 2] = (byte)((ushort)(short)Math.Round(T_High * 10));
+            this._WriteData[(int)extemp_index_t.iT_Low + 3] = (byte)(((ushort)(short)Math.Round(T_High * 10)) >> 8);
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
@@ -399,8 +399,8 @@ namespace RalsaRo
         {
             this._CalWriteData[(int)extemp_cal_index_t.iGain + 0] = (byte)((ushort)(Gain * 10000));
             this._CalWriteData[(int)extemp_cal_index_t.iGain + 1] = (byte)(((ushort)(Gain * 10000)) >> 8);
-            this._CalWriteData[(int)extemp_cal_index_t.iOffset + 0] = (byte)((ushort)(Offset * 10000));
-            this._CalWriteData[(int)extemp_cal_index_t.iOffset + 1] = (byte)(((ushort)(Offset * 10000)) >> 8);
+            this._CalWriteData[(int)extemp_cal_index_t.iOffset + 0] = (byte)((ushort)(short)(Offset * 10000));
+            this._CalWriteData[(int)extemp_cal_index_t.iOffset + 1] = (byte)(((ushort)(short)(Offset * 10000)) >> 8);
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
@@ -462,8 +462,8 @@ namespace RalsaRo
         /// </summary>
         public void WritekOkA(float kO, float kA)
         {
-            this._CalWriteData[(int)extemp_cal_index_t.ikO + 0] = (byte)((ushort)(kO * 1000.0F));
-            this._CalWriteData[(int)extemp_cal_index_t.ikO + 1] = (byte)(((ushort)(kO * 1000.0F)) >> 8);
+            this._CalWriteData[(int)extemp_cal_index_t.ikO + 0] = (byte)((ushort)(short)(kO * 1000.0F));
+            this._CalWriteData[(int)extemp_cal_index_t.ikO + 1] = (byte)(((ushort)(short)(kO * 1000.0F)) >> 8);
             this._CalWriteData[(int)extemp_cal_index_t.ikA + 0] = (byte)((ushort)(kA * 1000.0F));
             this._CalWriteData[(int)extemp_cal_index_t.ikA + 1] = (byte)(((ushort)(kA * 1000.0F)) >> 8);
 

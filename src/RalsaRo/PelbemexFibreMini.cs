@@ -244,7 +244,7 @@ namespace RalsaRo
         /// </summary>
         protected void WriteCompensation(float Emissivity, float ReflectedTemp, bool ReflectedTempEnable)
         {
-            ushort reflected = (ushort)Math.Round(ReflectedTemp * 10.0f, 0);
+            ushort reflected = (ushort)(short)Math.Round(ReflectedTemp * 10.0f, 0);
             ushort emissivity = (ushort)(Emissivity * 10000.0f);
             _WriteData[(int)fibremini_index_t.iReflectedOnOff] = (byte)(ReflectedTempEnable ? 1 : 0);
             _WriteData[(int)fibremini_index_t.iReflectedOnOff + 1] = 0;
@@ -273,8 +273,8 @@ namespace RalsaRo
         /// </summary>
         protected void WriteTemperatureRange(float T_Low, float T_High)
         {
-            ushort low = (ushort)Math.Round(T_Low * 10.0f, 0);
-            ushort high = (ushort)Math.Round(T_High * 10.0f, 0);
+            ushort low = (ushort)(short)Math.Round(T_Low * 10.0f, 0);
+            ushort high = (ushort)(short)Math.Round(T_High * 10.0f, 0);
             _WriteData[(int)fibremini_index_t.iT_Low] = (byte)low;
             _WriteData[(int)fibremini_index_t.iT_Low + 1] = (byte)(low >> 8);
             _WriteData[(int)fibremini_index_t.iT_High] = (byte)high;

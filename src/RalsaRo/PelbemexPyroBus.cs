@@ -204,7 +204,7 @@ namespace RalsaRo
 
             // Reflected temperature goes out in tenths of a degree, rounded. Example: 25.34 gives
             // 253.
-            Temp = (ushort)Math.Round(ReflectedTemp * 10f, 0);
+            Temp = (ushort)(short)Math.Round(ReflectedTemp * 10f, 0);
             _WriteData[(int)pyrobus_index_t.iReflectedTemp] = (byte)(Temp);
             _WriteData[(int)pyrobus_index_t.iReflectedTemp + 1] = (byte)(Temp >> 8);
 
@@ -324,8 +324,8 @@ namespace RalsaRo
         {
             _CalWriteData[0] = (byte)((ushort)(Gain * 10000f));
             _CalWriteData[1] = (byte)((ushort)(Gain * 10000f) >> 8);
-            _CalWriteData[2] = (byte)((ushort)(Offset * 10000f));
-            _CalWriteData[3] = (byte)((ushort)((Offset) * 10000f) >> 8);
+            _CalWriteData[2] = (byte)((ushort)(short)(Offset * 10000f));
+            _CalWriteData[3] = (byte)((ushort)(short)((Offset) * 10000f) >> 8);
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;

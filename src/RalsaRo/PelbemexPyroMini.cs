@@ -221,8 +221,8 @@ namespace RalsaRo
             // Reflected temperature is sent in tenths of a degree, rounded, so 23.46 is sent as
             // 235. A negative value wraps into the 16-bit two's-complement pattern that Process
             // reads back as Int16.
-            this._WriteData[(int)pyromini_index_t.iReflectedTemp] = (byte)(UInt16)Math.Round(ReflectedTemp * 10, 0);
-            this._WriteData[(int)pyromini_index_t.iReflectedTemp + 1] = (byte)((UInt16)Math.Round(ReflectedTemp * 10, 0) >> 8);
+            this._WriteData[(int)pyromini_index_t.iReflectedTemp] = (byte)(UInt16)(Int16)Math.Round(ReflectedTemp * 10, 0);
+            this._WriteData[(int)pyromini_index_t.iReflectedTemp + 1] = (byte)((UInt16)(Int16)Math.Round(ReflectedTemp * 10, 0) >> 8);
 
             // Only bit 0x0080 of the status low byte is changed; every other bit is copied from
             // the last polled SystemStatus, so a status that is stale or zeroed after failures is
@@ -293,10 +293,10 @@ namespace RalsaRo
         {
             // Range limits are sent in tenths of a degree, rounded; for example -20.0 becomes
             // -200, stored as 0xFF38.
-            this._WriteData[(int)pyromini_index_t.iT_Low + 0] = (byte)(UInt16)Math.Round(T_Low * 10, 0);
-            this._WriteData[(int)pyromini_index_t.iT_Low + 1] = (byte)((UInt16)Math.Round(T_Low * 10, 0) >> 8);
-            this._WriteData[(int)pyromini_index_t.iT_High + 0] = (byte)(UInt16)Math.Round(T_High * 10, 0);
-            this._WriteData[(int)pyromini_index_t.iT_High + 1] = (byte)((UInt16)Math.Round(T_High * 10, 0) >> 8);
+            this._WriteData[(int)pyromini_index_t.iT_Low + 0] = (byte)(UInt16)(Int16)Math.Round(T_Low * 10, 0);
+            this._WriteData[(int)pyromini_index_t.iT_Low + 1] = (byte)((UInt16)(Int16)Math.Round(T_Low * 10, 0) >> 8);
+            this._WriteData[(int)pyromini_index_t.iT_High + 0] = (byte)(UInt16)(Int16)Math.Round(T_High * 10, 0);
+            this._WriteData[(int)pyromini_index_t.iT_High + 1] = (byte)((UInt16)(Int16)Math.Round(T_High * 10, 0) >> 8);
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
@@ -344,8 +344,8 @@ namespace RalsaRo
             // as negative numbers.
             this._CalWriteData[(int)pyromini_cal_index_t.iGain + 0] = (byte)(UInt16)(Gain * 10000);
             this._CalWriteData[(int)pyromini_cal_index_t.iGain + 1] = (byte)((UInt16)(Gain * 10000) >> 8);
-            this._CalWriteData[(int)pyromini_cal_index_t.iOffset + 0] = (byte)(UInt16)(Offset * 10000);
-            this._CalWriteData[(int)pyromini_cal_index_t.iOffset + 1] = (byte)((UInt16)(Offset * 10000) >> 8);
+            this._CalWriteData[(int)pyromini_cal_index_t.iOffset + 0] = (byte)(UInt16)(Int16)(Offset * 10000);
+            this._CalWriteData[(int)pyromini_cal_index_t.iOffset + 1] = (byte)((UInt16)(Int16)(Offset * 10000) >> 8);
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;

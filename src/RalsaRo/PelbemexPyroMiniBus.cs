@@ -247,8 +247,8 @@ namespace RalsaRo
 			_WriteData[(int)pyrominibus_index_t.iEmissivity + 1] = (byte)(((ushort)(Emissivity * 10000.0f) & 0xFF00) >> 8);
 			// Reflected temperature is sent in tenths, rounded. For example, 23.45 gives 234 or
 			// 235, depending on the float rounding.
-			_WriteData[(int)pyrominibus_index_t.iReflectedTemp] = (byte)((ushort)Math.Round(ReflectedTemp * 10.0f, 0) & 0x00FF);
-			_WriteData[(int)pyrominibus_index_t.iReflectedTemp + 1] = (byte)(((ushort)Math.Round(ReflectedTemp * 10.0f, 0) & 0xFF00) >> 8);
+			_WriteData[(int)pyrominibus_index_t.iReflectedTemp] = (byte)((ushort)(short)Math.Round(ReflectedTemp * 10.0f, 0) & 0x00FF);
+			_WriteData[(int)pyrominibus_index_t.iReflectedTemp + 1] = (byte)(((ushort)(short)Math.Round(ReflectedTemp * 10.0f, 0) & 0xFF00) >> 8);
 
 			if (ReflectedTempEnable == true)
 			{

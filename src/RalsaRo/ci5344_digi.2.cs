@@ -288,8 +288,8 @@ namespace RalsaRo
             _WriteData[(int)ci5344_digi_index_t.iEmissivity]     = (byte)((UInt16)(Emissivity * 10000));
             _WriteData[(int)ci5344_digi_index_t.iEmissivity + 1] = (byte)(((UInt16)(Emissivity * 10000))>>8);
 
-            _WriteData[(int)ci5344_digi_index_t.iReflectedTemp]     = (byte)((UInt16)(Math.Round(ReflectedTemp*10,0)));
-            _WriteData[(int)ci5344_digi_index_t.iReflectedTemp + 1] = (byte)(((UInt16)(Math.Round(ReflectedTemp*10,0))) >> 8);
+            _WriteData[(int)ci5344_digi_index_t.iReflectedTemp]     = (byte)((UInt16)(Int16)(Math.Round(ReflectedTemp*10,0)));
+            _WriteData[(int)ci5344_digi_index_t.iReflectedTemp + 1] = (byte)(((UInt16)(Int16)(Math.Round(ReflectedTemp*10,0))) >> 8);
 
             if (ReflectedTempEnable)
             {

@@ -107,22 +107,12 @@ namespace PelbeDex.Tests
         public Rig(string family)
         {
             Sensor = new SimulatedSensor(family, family == "extemp" ? 125 : 1);
+            // Sensor List offers CI5344 only when the OEM supports it; the program keeps it off.
+            OEM_Info.OEM.CI5344_Digi_Supported = family == "ci5344";
             if (family == "extemp")
                 Splash = Ui.AddSensor(Sensor.Port, OEM_Info.OEM.ExTemp, null, null);
-            else if (family != "ci5344")
-                Splash = Ui.AddSensor(Sensor.Port, "", Models[family], "1");
             else
-            {
-                // Sensor List does not offer CI5344 under this OEM; joined here as it would be.
-                Splash = new SplashScreen();
-                Splash.Show();
-                var modbus = new Modbus(Sensor.Port, 19200, System.IO.Ports.Parity.None, System.IO.Ports.StopBits.One, 8, false);
-                var requests = new InterfaceRequestList(modbus);
-                var ports = new[] { new ConnectedPort("", Sensor.Port, modbus, requests, true) };
-                var device = new ConnectedDevice(OEM_Info.OEM.CI5344_Digi, new PelbemexCI5344_Digi(1, requests), 1);
-                ports[0].AddDevice(device);
-                Ui.Call(Splash, "AddSensorPanel", device, ports);
-            }
+                Splash = Ui.AddSensor(Sensor.Port, "", Models[family], "1");
             Device = Ui.Field<GenericModbusDevice>(Panel, "_device");
             Assert.True(Run(() => Device.Get("Gain") != null));
         }
@@ -131,6 +121,7 @@ namespace PelbeDex.Tests
         {
             { "pyrobus", OEM_Info.OEM.PyroBus }, { "pyromini", OEM_Info.OEM.PyroMini },
             { "pyrominibus", OEM_Info.OEM.PyroMiniBus }, { "fibremini", OEM_Info.OEM.FibreMini },
+            { "ci5344", OEM_Info.OEM.CI5344_Digi },
         };
 
         public Control Panel { get { return Ui.Field<UpdateableUserControl[]>(Splash, "sensor_panels")[0]; } }
@@ -149,6 +140,7 @@ namespace PelbeDex.Tests
 
         public void Dispose()
         {
+            OEM_Info.OEM.CI5344_Digi_Supported = false;
             Splash.Dispose();
             Sensor.Dispose();
         }

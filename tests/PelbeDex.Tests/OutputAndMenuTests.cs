@@ -53,18 +53,30 @@ namespace PelbeDex.Tests
                 Ui.Type(step2, "textBox1", "4");
                 Assert.Equal(new[] { "DCC calibration out of range!" }, Ui.Messages(() => Ui.Click(step2, "button2_Click")));
 
-                Ui.Click(step2, "button1_Click");
-                step1 = Ui.Find<Panel_DCC_Calibration1>(rig.Panel);
-                Ui.Type(step1, "textBox1", "4.5");
-                Ui.Click(step1, "button2_Click");
-                step2 = Ui.Find<Panel_DCC_Calibration2>(rig.Panel);
-                Ui.Type(step2, "textBox1", "20.5");
-                Ui.Click(step2, "button2_Click");
+                // Types both readings from step 1 on; gives the output page if it is shown again.
+                Func<string, string, Panel_DCCParams> calibrate = (atLow, atHigh) =>
+                {
+                    var first = Ui.Find<Panel_DCC_Calibration1>(rig.Panel);
+                    Ui.Type(first, "textBox1", atLow);
+                    Ui.Click(first, "button2_Click");
+                    var second = Ui.Find<Panel_DCC_Calibration2>(rig.Panel);
+                    Ui.Type(second, "textBox1", atHigh);
+                    Ui.Click(second, "button2_Click");
+                    return Ui.Find<Panel_DCCParams>(rig.Panel);
+                };
 
-                dcc = Ui.Find<Panel_DCCParams>(rig.Panel);
+                // Exact readings: the codes stay, and the output page is shown again in normal mode.
+                Ui.Click(step2, "button1_Click");
+                dcc = calibrate("4.0", "20.0");
+                Assert.NotNull(dcc);
+                Assert.True(rig.Run(() => rig.Sensor.Word(Mode) == 0x10 && rig.Sensor.Word(DacLo) == 800 && rig.Sensor.Word(DacHi) == 4000));
+
+                Ui.Click(dcc, "calibrateButton_Click");
+                dcc = calibrate("4.5", "20.5");
                 Assert.NotNull(dcc);
                 Assert.True(rig.Run(() => rig.Sensor.Word(DacLo) == 700 && rig.Sensor.Word(DacHi) == 3900 && rig.Sensor.Word(Mode) == 0x10));
-                Assert.True(rig.Run(() => Ui.Text(dcc, "label11") == "700" && Ui.Text(dcc, "label12") == "3900"));
+                // ExTemp reads its codes back once a poll cycle, which takes up to about 11 s here.
+                Assert.True(rig.Run(() => Ui.Text(dcc, "label11") == "700" && Ui.Text(dcc, "label12") == "3900", 20));
             }
         }
 

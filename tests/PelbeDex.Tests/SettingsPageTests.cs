@@ -26,7 +26,7 @@ namespace PelbeDex.Tests
             {
                 var page = rig.Open<Panel_Emissivity>(PageListItem.P_Emissivity);
                 Ui.Type(page, "textBox1", "0.95");
-                Ui.Type(page, "textBox2", "25");
+                Ui.Type(page, "textBox2", "-5");
                 ((CheckBox)page.Controls.Find("checkBox1", true)[0]).Checked = true;
                 bool transmissivity = page.Controls.Find("textBox3", true)[0].Visible;
                 Assert.Equal(family == "ci5344", transmissivity);
@@ -34,20 +34,20 @@ namespace PelbeDex.Tests
                 Ui.Click(page, "button2_Click");
 
                 Func<bool> on = () => RegisterMapped(family) ? rig.Sensor.Word(compensation) == 1 : (rig.Sensor.Word(compensation) & 0x80) != 0;
-                Assert.True(rig.Run(() => rig.Sensor.Word(emissivity) == 9500 && rig.Sensor.Word(reflected) == 250 && on()
+                Assert.True(rig.Run(() => rig.Sensor.Word(emissivity) == 9500 && (short)rig.Sensor.Word(reflected) == -50 && on()
                     && (!transmissivity || rig.Sensor.Word(9) == 8000)));
                 Assert.True(rig.Run(() => Convert.ToInt32(rig.Device.Get("ReflectedOnOff")) == 1));
 
                 page = rig.Open<Panel_Emissivity>(PageListItem.P_Emissivity);
                 Assert.Equal("0.950", Ui.Text(page, "textBox1"));
-                Assert.Equal("25.0", Ui.Text(page, "textBox2"));
+                Assert.Equal("-5.0", Ui.Text(page, "textBox2"));
                 Assert.True(((CheckBox)page.Controls.Find("checkBox1", true)[0]).Checked);
             }
         }
 
         [Theory]
-        [InlineData("pyromini", 30, "0", "500")]
-        [InlineData("extemp", 30, "0", "500")]
+        [InlineData("pyromini", 30, "-20", "500")]
+        [InlineData("extemp", 30, "-20", "500")]
         [InlineData("fibremini", 9, "300", "1500")]
         public void TemperatureRangeIsWrittenAndShownBack(string family, int low, string from, string to)
         {
@@ -59,7 +59,7 @@ namespace PelbeDex.Tests
                 Ui.Click(page, "button2_Click");
 
                 int step = RegisterMapped(family) ? 1 : 2;
-                Assert.True(rig.Run(() => rig.Sensor.Word(low) == int.Parse(from) * 10 && rig.Sensor.Word(low + step) == int.Parse(to) * 10));
+                Assert.True(rig.Run(() => (short)rig.Sensor.Word(low) == int.Parse(from) * 10 && rig.Sensor.Word(low + step) == int.Parse(to) * 10));
                 Assert.True(rig.Run(() => Convert.ToSingle(rig.Device.Get("T_High")) == float.Parse(to)));
                 page = rig.Open<Panel_4to20mA>(PageListItem.P_4to20mA);
                 Assert.Equal(from + ".0", Ui.Text(page, "textBox1"));
@@ -149,26 +149,26 @@ namespace PelbeDex.Tests
             using (var rig = new Rig(family))
             {
                 var page = rig.Open<Panel_CalibrationParams>(PageListItem.P_Calibration);
-                Ui.Type(page, "textBox1", "1.0");
-                Ui.Type(page, "textBox2", "0.5");
+                Ui.Type(page, "textBox1", "1.25");
+                Ui.Type(page, "textBox2", "-0.5");
                 bool extemp = family == "extemp";
                 Assert.Equal(extemp, page.Controls.Find("textBox3", true)[0].Visible);
                 if (extemp)
                 {
-                    Ui.Type(page, "textBox3", "0.25");
+                    Ui.Type(page, "textBox3", "-0.25");
                     Ui.Type(page, "textBox4", "1.5");
                 }
                 Ui.Click(page, "button2_Click");
 
                 if (RegisterMapped(family))
-                    Assert.True(rig.Run(() => rig.Sensor.Float(gain) == 1.0f && rig.Sensor.Float(gain + 2) == 0.5f));
+                    Assert.True(rig.Run(() => rig.Sensor.Float(gain) == 1.25f && rig.Sensor.Float(gain + 2) == -0.5f));
                 else
-                    Assert.True(rig.Run(() => rig.Sensor.Word(gain) == 10000 && rig.Sensor.Word(gain + 2) == 5000
-                        && (!extemp || rig.Sensor.Word(0x48) == 250 && rig.Sensor.Word(0x46) == 1500)));
-                Assert.True(rig.Run(() => Convert.ToSingle(rig.Device.Get("Offset")) == 0.5f));
+                    Assert.True(rig.Run(() => rig.Sensor.Word(gain) == 12500 && (short)rig.Sensor.Word(gain + 2) == -5000
+                        && (!extemp || (short)rig.Sensor.Word(0x48) == -250 && rig.Sensor.Word(0x46) == 1500)));
+                Assert.True(rig.Run(() => Convert.ToSingle(rig.Device.Get("Offset")) == -0.5f));
 
                 page = rig.Open<Panel_CalibrationParams>(PageListItem.P_Calibration);
-                Assert.Equal("0.5000", Ui.Text(page, "textBox2"));
+                Assert.Equal(new[] { "1.2500", "-0.5000" }, new[] { Ui.Text(page, "textBox1"), Ui.Text(page, "textBox2") });
             }
         }
 
