@@ -117,20 +117,7 @@ namespace PelbeDex
         {
             label9.Text = DateTime.Now.ToString();
 
-            if (_logger.IsLogging())
-            {
-                LogButton.Image_ButtonUp = global::PelbeDex.Properties.Resources.b152_reset;
-                LogButton.Image_ButtonDown = global::PelbeDex.Properties.Resources.b152_reset_p;
-                label2.Text = "Stop log";
-            }
-            else
-            {
-                LogButton.Image_ButtonUp = global::PelbeDex.Properties.Resources.b152_go;
-                LogButton.Image_ButtonDown = global::PelbeDex.Properties.Resources.b152_go_p;
-                label2.Text = "Start log";
-            }
-            // A log waiting for its start time is started by the logger itself.
-            LogButton.Enabled = _logger.IsLogging() || !_logger._daPrimed;
+            ShowLogButton(LogButton, label2, _logger);
 
             for (int i = 0; i < _values.Count; i++)
             {
@@ -168,14 +155,41 @@ namespace PelbeDex
         }
 
         /// <summary>
+        /// Shows a page's log button (and its label) as starting or stopping a log; the graph
+        /// page shows its button the same way.
+        /// </summary>
+        internal static void ShowLogButton(BitmapButton button, Label label, DataLogging logger)
+        {
+            if (logger.IsLogging())
+            {
+                button.Image_ButtonUp = global::PelbeDex.Properties.Resources.b152_reset;
+                button.Image_ButtonDown = global::PelbeDex.Properties.Resources.b152_reset_p;
+                label.Text = "Stop log";
+            }
+            else
+            {
+                button.Image_ButtonUp = global::PelbeDex.Properties.Resources.b152_go;
+                button.Image_ButtonDown = global::PelbeDex.Properties.Resources.b152_go_p;
+                label.Text = "Start log";
+            }
+            // A log waiting for its start time is started by the logger itself.
+            button.Enabled = logger.IsLogging() || !logger._daPrimed;
+        }
+
+        /// <summary>
         /// Starts or stops a log, as the temperature page's log button does.
         /// </summary>
+        internal static void ToggleLog(DataLogging logger)
+        {
+            if (logger.IsLogging())
+                logger.FinishLogging();
+            else
+                logger.StartLogging();
+        }
+
         private void LogButton_Click(object sender, EventArgs e)
         {
-            if (_logger.IsLogging())
-                _logger.FinishLogging();
-            else
-                _logger.StartLogging();
+            ToggleLog(_logger);
             UpdateData();
         }
 

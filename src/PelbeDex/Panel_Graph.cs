@@ -62,21 +62,7 @@ namespace PelbeDex
         public override void UpdateData()
         {
             label9.Text = DateTime.Now.ToString();
-
-            if (_logger.IsLogging())
-            {
-                LogButton.Image_ButtonUp = global::PelbeDex.Properties.Resources.b152_reset;
-                LogButton.Image_ButtonDown = global::PelbeDex.Properties.Resources.b152_reset_p;
-                label2.Text = "Stop log";
-            }
-            else
-            {
-                LogButton.Image_ButtonUp = global::PelbeDex.Properties.Resources.b152_go;
-                LogButton.Image_ButtonDown = global::PelbeDex.Properties.Resources.b152_go_p;
-                label2.Text = "Start log";
-            }
-            // A log waiting for its start time is started by the logger itself.
-            LogButton.Enabled = _logger.IsLogging() || !_logger._daPrimed;
+            Panel_Detailed.ShowLogButton(LogButton, label2, _logger);
         }
 
         /// <summary>
@@ -87,15 +73,9 @@ namespace PelbeDex
             Invoke(this._changepage, PageListItem.P_Previous);
         }
 
-        /// <summary>
-        /// Starts or stops a log, as the temperature page's log button does.
-        /// </summary>
         private void LogButton_Click(object sender, EventArgs e)
         {
-            if (_logger.IsLogging())
-                _logger.FinishLogging();
-            else
-                _logger.StartLogging();
+            Panel_Detailed.ToggleLog(_logger);
             UpdateData();
         }
 
