@@ -47,7 +47,9 @@ namespace OEM_Info
             
             _assembly = Assembly.GetExecutingAssembly();
             _imageStream = _assembly.GetManifestResourceStream("PelbeDex.Images.Omega Logo White on Black.png");
-            OEM.Logo = new Bitmap(_imageStream);
+            // A copy, because a bitmap needs its source stream for as long as it is drawn.
+            using (Bitmap image = new Bitmap(_imageStream))
+                OEM.Logo = new Bitmap(image);
             _imageStream.Close();
 
         }

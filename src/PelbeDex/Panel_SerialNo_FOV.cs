@@ -58,7 +58,7 @@ namespace PelbeDex
             comboBox2.Items.Add(OEM_Info.OEM.PyroMiniUSB);
             comboBox2.Items.Add(OEM_Info.OEM.PyroMiniBus);
             comboBox2.Items.Add(OEM_Info.OEM.FibreMini);
-            comboBox2.Items.Add(OEM_Info.OEM.FibreMini);
+            comboBox2.Items.Add(OEM_Info.OEM.FibreMini + "2");
             comboBox2.Items.Add("CI5344");
 
             // The FOV choices depend on the connected model. A model matching none of these
@@ -154,15 +154,17 @@ namespace PelbeDex
         /// </summary>
         private void button2_Click(object sender, EventArgs e)
         {
-            // Both lists need a selection. Each index is then sent to the device as a byte.
-            if ((comboBox1.SelectedIndex == -1)||(comboBox2.SelectedIndex == -1))
+            // Both lists need a selection and the serial number a whole number. Each index is then
+            // sent to the device as a byte.
+            uint serialno;
+            if ((comboBox1.SelectedIndex == -1)||(comboBox2.SelectedIndex == -1)||!uint.TryParse(textBox1.Text, out serialno))
             {
                 MessageBox.Show("All settings must be complete", "Serial No. and FOV", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
             // Values
-            _device.Command("WriteSerialNo_FOV", (byte)comboBox2.SelectedIndex, (byte)comboBox1.SelectedIndex, Convert.ToUInt32(textBox1.Text));
+            _device.Command("WriteSerialNo_FOV", (byte)comboBox2.SelectedIndex, (byte)comboBox1.SelectedIndex, serialno);
 
             // return to text
             Invoke(this._changepage, PageListItem.P_Previous);

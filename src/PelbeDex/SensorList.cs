@@ -173,7 +173,7 @@ namespace PelbeDex
                 this.Invoke(_add_sensor, device, _port_list);
                 Hide();
             }
-            else if (string.Compare(listView1.Items[index].Text, "CI5344 Digi") == 0)
+            else if (string.Compare(listView1.Items[index].Text, OEM_Info.OEM.CI5344_Digi) == 0)
             {
                 // Resize the port array and add a new port for this device. Increments the
                 // array length.
@@ -190,7 +190,7 @@ namespace PelbeDex
                 _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
-                device = new RalsaRo.ConnectedDevice("CI5344 Digi", new RalsaRo.PelbemexCI5344_Digi((byte)targetaddr, RequestList), targetaddr);
+                device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.CI5344_Digi, new RalsaRo.PelbemexCI5344_Digi((byte)targetaddr, RequestList), targetaddr);
                 _port_list[port_index].AddDevice(device);
 
                 this.Invoke(_add_sensor, device, _port_list);
@@ -254,9 +254,8 @@ namespace PelbeDex
 
         private void listView1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Index 3 is the ExTemp item only when the three models before it are all listed. The
-            // address box is disabled because ExTemp uses a fixed address.
-            if (listView1.SelectedIndices.Count > 0 && listView1.SelectedIndices[0] == 3)
+            // The address box is disabled for the ExTemp item because ExTemp uses a fixed address.
+            if (listView1.SelectedIndices.Count > 0 && listView1.Items[listView1.SelectedIndices[0]].Text == OEM_Info.OEM.ExTemp)
             {
                 textBox1.Enabled = false;
             }

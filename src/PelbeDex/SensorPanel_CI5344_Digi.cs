@@ -61,6 +61,8 @@ namespace PelbeDex
         public SensorPanel_CI5344_Digi(GenericModbusDevice device)
         {
             InitializeComponent();
+            // A page that ChangePage takes off the panel is disposed, with its handles and timers.
+            ControlRemoved += (sender, e) => e.Control.Dispose();
             Unlocked = new LockControl();
             // Starts at -1 so that the first push in ChangePage stores the opening page at index
             // 0.
@@ -265,7 +267,7 @@ namespace PelbeDex
             PelbemexCI5344_Digi d = (PelbemexCI5344_Digi)_device;
             // Truncates the time to whole seconds, keeping its Kind. For example, 12:00:05.734
             // becomes 12:00:05.000.
-            DateTime now = new DateTime(DateTime.Now.Ticks - DateTime.Now.Ticks % TimeSpan.TicksPerSecond, DateTime.Now.Kind);
+            DateTime now = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
 
             // Both series get one point per tick with the same X value, so they stay the same
@@ -276,7 +278,7 @@ namespace PelbeDex
             pointcount++;
             // Once the day's worth is reached, the oldest point is dropped from both series each
             // tick. pointcount is held at the cap, so it never keeps growing.
-            if (pointcount >= MaxGraphPointCount)
+            if (pointcount > MaxGraphPointCount)
             {
                 data1.Points.RemoveAt(0);
                 data2.Points.RemoveAt(0);

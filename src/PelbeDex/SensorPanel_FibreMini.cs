@@ -52,6 +52,8 @@ namespace PelbeDex
         public SensorPanel_FibreMini(GenericModbusDevice device)
         {
             InitializeComponent();
+            // A page that ChangePage takes off the panel is disposed, with its handles and timers.
+            ControlRemoved += (sender, e) => e.Control.Dispose();
             Unlocked = new LockControl();
             // Starts at -1 so that the first push in ChangePage stores the opening page at index
             // 0.
@@ -254,7 +256,7 @@ namespace PelbeDex
 
             // Truncates to whole seconds with the same Kind. For example, 09:30:17.250 becomes
             // 09:30:17.000.
-            DateTime now = new DateTime(DateTime.Now.Ticks - DateTime.Now.Ticks % TimeSpan.TicksPerSecond, DateTime.Now.Kind);
+            DateTime now = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
             data1.Points.AddXY(now, d.data.Temperature);
             data2.Points.AddXY(now, d.data.FilteredTemp);
@@ -262,7 +264,7 @@ namespace PelbeDex
             pointcount++;
             // After a full day of points, each tick drops the oldest point from both series. The
             // counter is held at the cap.
-            if (pointcount >= MaxGraphPointCount)
+            if (pointcount > MaxGraphPointCount)
             {
                 data1.Points.RemoveAt(0);
                 data2.Points.RemoveAt(0);

@@ -57,6 +57,8 @@ namespace PelbeDex
         public SensorPanel_PyroBus(RalsaRo.GenericModbusDevice device)
         {
             InitializeComponent();
+            // A page that ChangePage takes off the panel is disposed, with its handles and timers.
+            ControlRemoved += (sender, e) => e.Control.Dispose();
 
             // Each panel has its own lock state, so unlocking here does not unlock other sensor
             // panels.
@@ -246,17 +248,17 @@ namespace PelbeDex
             DateTime time;
 
             // Adjust to a whole second, or the graph legend abbreviates hh:mm:ss
-            time = new DateTime(DateTime.Now.Ticks - (DateTime.Now.Ticks % TimeSpan.TicksPerSecond), DateTime.Now.Kind);
+            time = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
             data1.Points.AddXY(time, sensor.data.Temperature);
             data2.Points.AddXY(time, sensor.data.FilteredTemp);
 
             // Keep the data set to a limited number of points.
             pointcount++;
-            // pointcount runs ahead of the series by one. The tick that reaches 86400 removes the
-            // oldest point, leaving 86399. From then on, each tick adds one point and removes one.
-            // The clamp keeps the counter from growing.
-            if (pointcount >= MaxGraphPointCount)
+            // pointcount counts the points in the series. The tick that adds point 86401 removes
+            // the oldest point, leaving 86400. From then on, each tick adds one point and removes
+            // one. The clamp keeps the counter from growing.
+            if (pointcount > MaxGraphPointCount)
             {
                 data1.Points.RemoveAt(0);
                 data2.Points.RemoveAt(0);

@@ -55,6 +55,8 @@ namespace PelbeDex
         public SensorPanel_PyroMini(GenericModbusDevice device)
         {
             InitializeComponent();
+            // A page that ChangePage takes off the panel is disposed, with its handles and timers.
+            ControlRemoved += (sender, e) => e.Control.Dispose();
             Unlocked = new LockControl();
             PageIndex = -1;
             PageList = new PageListItem[10];
@@ -208,14 +210,14 @@ namespace PelbeDex
             // throws InvalidCastException here.
             PelbemexPyroMini device = (PelbemexPyroMini)_device;
             //The points need to be generated from a Datetime otherwise they stack on top of each other and disappear.
-            DateTime today = new DateTime(DateTime.Now.Ticks - (DateTime.Now.Ticks % TimeSpan.TicksPerSecond), DateTime.Now.Kind);
+            DateTime today = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
             // A tick at 12:00:05.734, for example, is stamped 12:00:05.000.
             data1.Points.AddXY(today, device.data.Temperature);
             data2.Points.AddXY(today, device.data.FilteredTemp);
             pointcount++;
             // After the 86400th add, one old point is dropped per tick, so each series stays at
-            // 86399 points. pointcount is clamped so it cannot grow without limit.
-            if (pointcount >= MaxGraphPointCount)
+            // 86400 points. pointcount is clamped so it cannot grow without limit.
+            if (pointcount > MaxGraphPointCount)
             {
                 data1.Points.RemoveAt(0);
                 data2.Points.RemoveAt(0);

@@ -37,6 +37,8 @@ namespace PelbeDex
         public SensorPanel_PyroMiniBus(RalsaRo.GenericModbusDevice device)
         {
             InitializeComponent();
+            // A page that ChangePage takes off the panel is disposed, with its handles and timers.
+            ControlRemoved += (sender, e) => e.Control.Dispose();
 
             Unlocked = new LockControl();
             // -1 marks an empty stack. The constructor's ChangePage call pushes P_Temperature at
@@ -228,7 +230,7 @@ namespace PelbeDex
 
             // Drops the sub-second part so every graph point sits on a whole second, e.g.
             // 12:00:05.730 becomes 12:00:05.000.
-            DateTime now = new DateTime((DateTime.Now.Ticks - DateTime.Now.Ticks % TimeSpan.TicksPerSecond), DateTime.Now.Kind);
+            DateTime now = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
             // data1 holds the unfiltered reading and data2 the filtered one.
             data1.Points.AddXY(now, tmpdev.data.Temperature);
             data2.Points.AddXY(now, tmpdev.data.FilteredTemp);
@@ -236,7 +238,7 @@ namespace PelbeDex
             ++pointcount;
             // Once the count reaches the cap, each tick drops the oldest point from both series.
             // At the 1000 ms timer interval, 86400 points is 24 hours of history.
-            if (pointcount >= MaxGraphPointCount)
+            if (pointcount > MaxGraphPointCount)
             {
                 data1.Points.RemoveAt(0);
                 data2.Points.RemoveAt(0);

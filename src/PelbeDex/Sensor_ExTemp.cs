@@ -44,6 +44,8 @@ namespace PelbeDex
         public SensorPanel_ExTemp(GenericModbusDevice device) : base()
         {
             InitializeComponent();
+            // A page that ChangePage takes off the panel is disposed, with its handles and timers.
+            ControlRemoved += (sender, e) => e.Control.Dispose();
             Unlocked = new LockControl();
             // -1 marks an empty history; the first ChangePage call pushes to index 0.
             PageIndex = -1;
@@ -251,7 +253,7 @@ namespace PelbeDex
         {
             PelbemexExTemp device = (PelbemexExTemp)_device;
             // Truncates the time to a whole second, e.g. 12:00:05.734 becomes 12:00:05.000.
-            DateTime t = new DateTime(DateTime.Now.Ticks - (DateTime.Now.Ticks % (TimeSpan.TicksPerSecond)), DateTime.Now.Kind);
+            DateTime t = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
             data1.Points.AddXY(t, device.data.Temperature);
             data2.Points.AddXY(t, device.data.FilteredTemp);
@@ -259,7 +261,7 @@ namespace PelbeDex
             pointcount++;
             // After a day of samples, each new point evicts the oldest one. pointcount is clamped
             // so it stops growing.
-            if (pointcount >= MaxGraphPointCount)
+            if (pointcount > MaxGraphPointCount)
             {
                 data1.Points.RemoveAt(0);
                 data2.Points.RemoveAt(0);

@@ -293,7 +293,7 @@ namespace PelbeDex
 
 
                 // y counts adapters that opened and yielded a COM port name. An adapter that
-                // cannot be opened is skipped.
+                // cannot be opened or give its COM port is skipped.
                 for (x = 0; x < ftdiDeviceCount; x++)
                 {
                     // Open device by serial number
@@ -313,7 +313,7 @@ namespace PelbeDex
                     if (ftStatus != FTD2XX_NET.FTDI.FT_STATUS.FT_OK)
                     {
                         ftdi.Close();
-                        return;
+                        continue;
                     }
 
                     string type;
@@ -476,16 +476,17 @@ namespace PelbeDex
 
         private void timer3_Tick(object sender, EventArgs e)
         {
-            if (sensor_panels != null && sensor_panels.Length > 0)
+            // Only a first panel of the PyroMiniBus type is logged; any other leaves the file as
+            // it is.
+            if (sensor_panels != null && sensor_panels.Length > 0 && sensor_panels[0] is SensorPanel_PyroMiniBus)
             {
                 // Reopens the file in append mode on every tick, so each row is written out before
                 // the next one.
                 using (System.IO.StreamWriter writer = new System.IO.StreamWriter(FileName, true))
                 {
 
-                    // Only the first panel is logged, and the 'as' casts expect a
-                    // SensorPanel_PyroMiniBus whose device is a PelbemexPyroMiniBus. The columns
-                    // are sensor temperature, V_OTS and V_OTS2, with five decimals each.
+                    // The panel's device is a PelbemexPyroMiniBus. The columns are sensor
+                    // temperature, V_OTS and V_OTS2, with five decimals each.
                     writer.WriteLine(
                                      String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_PyroMiniBus)._device as RalsaRo.PelbemexPyroMiniBus).data.SensorTemp) +
                                     "," + String.Format("{0:F5}", ((sensor_panels[0] as SensorPanel_PyroMiniBus)._device as RalsaRo.PelbemexPyroMiniBus).caldata.V_OTS) +

@@ -43,10 +43,11 @@ namespace RalsaRo
                 SetDelay(0.02f);
                 _RxCount = 0;
                 _ExpectedRxCount = 0;
-                // Both buffers hold 128 bytes. The longest read reply is 5 + 125*2 = 255 bytes, so
-                // reply bytes beyond 128 are dropped in _RxInterupt.
-                _RxBuffer = new byte[128];
-                _TxBuffer = new byte[128];
+                // Both buffers hold 260 bytes, the longest frame: a 125-word multiple write is
+                // preamble, 7 header bytes, 250 data bytes and the CRC. The longest read reply is
+                // 5 + 125*2 = 255 bytes.
+                _RxBuffer = new byte[260];
+                _TxBuffer = new byte[260];
                 _CRC = new CRC();
 
                 _serial.attach(_RxInterupt);
@@ -66,8 +67,8 @@ namespace RalsaRo
                 _RxCount = 0;
 
                 // Data Buffers
-                _RxBuffer = new byte[128];
-                _TxBuffer = new byte[128];
+                _RxBuffer = new byte[260];
+                _TxBuffer = new byte[260];
 
                 _CRC = new CRC();
 
@@ -461,7 +462,7 @@ namespace RalsaRo
                     {
                         byte value = (byte)(_serial.getc() ?? 0);
                         // Bytes beyond the buffer are read and discarded, so _RxCount stays at
-                        // most 128.
+                        // most 260.
                         if (_RxCount < _RxBuffer.Length)
                         {
                             _RxBuffer[_RxCount] = value;

@@ -268,7 +268,8 @@ namespace RalsaRo
         /// <summary>
         /// Emissivity is scaled by 10000 and reflected temperature by 10, both low byte first; e.g.
         /// 0.95 -&gt; 9500 = 0x251C -&gt; bytes 1C 25. Bit 0x80 of the status word switches
-        /// reflected compensation, and every other status bit is copied from the last read.
+        /// reflected compensation, and every other status bit is copied from the last read or
+        /// write.
         /// </summary>
         protected void WriteCompensation(float Emissivity, float ReflectedTemp, bool ReflectedTempEnable)
         {
@@ -289,6 +290,9 @@ namespace RalsaRo
                 this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)((ushort)this.data.SystemStatus & (~0x80));
                 this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
             }
+
+            // Later writes build on the staged status until the next poll reads it back.
+            this.data.SystemStatus = (ushort)(this._WriteData[(int)extemp_index_t.iSystemStatus + 0] + (this._WriteData[(int)extemp_index_t.iSystemStatus + 1] << 8));
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
@@ -371,18 +375,17 @@ namespace RalsaRo
             data |= ((UInt32)fov) << 24;
             data |= ((UInt32)sentype) << 20;
 
-            this._CalWriteData[2] = (byte)(data);
-            this._CalWriteData[3] = (byte)(data >> 8);
-            this._CalWriteData[4] = (byte)(data >> 16);
-            this._CalWriteData[5] = (byte)(data >> 24);
+            this._WriteData[2] = (byte)(data);
+            this._WriteData[3] = (byte)(data >> 8);
+            this._WriteData[4] = (byte)(data >> 16);
+            this._WriteData[5] = (byte)(data >> 24);
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
             ir.command = 16;
-            ir.data2 = this._CalWriteData;
+            ir.data2 = this._WriteData;
             // Writes two registers starting at 2, where the data block holds the sensor id, taken
-            // from _CalWriteData bytes 2..5, which are also the DACA_Hi and Gain slots of the cal
-            // buffer.
+            // from _WriteData bytes 2..5.
             ir.index2 = 2;
             ir.address2 = 2;
             ir.quantity2 = 2;
@@ -506,6 +509,9 @@ namespace RalsaRo
                     this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
                     break;
             }
+
+            // Later writes build on the staged status until the next poll reads it back.
+            this.data.SystemStatus = (ushort)(this._WriteData[(int)extemp_index_t.iSystemStatus + 0] + (this._WriteData[(int)extemp_index_t.iSystemStatus + 1] << 8));
 
             // average period
             if (AveragePeriod == 0)
@@ -870,6 +876,7 @@ namespace RalsaRo
                 caldata.Offset = (float)((short)((_CalReadData[(int)extemp_cal_index_t.iOffset + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iOffset])) / 10000;
                 caldata.kA = (float)((short)((_CalReadData[(int)extemp_cal_index_t.ikA + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.ikA])) / 1000.0F;
                 caldata.kO = (float)((short)((_CalReadData[(int)extemp_cal_index_t.ikO + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.ikO])) / 1000.0F;
+                caldata.Threshold = (ushort)((_CalReadData[(int)extemp_cal_index_t.iThreshold + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iThreshold]);
 
                 // L_A and L_O are signed hundredths at bytes 20..23.
                 caldata.L_A = (float)((short)((_CalReadData[21] << 8) + _CalReadData[20])) / 100;

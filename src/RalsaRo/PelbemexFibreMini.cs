@@ -425,7 +425,7 @@ namespace RalsaRo
                 return caldata.Offset;
             if (Name.Equals("kA"))
                 return caldata.kA;
-            if (Name.Equals("kO;"))
+            if (Name.Equals("kO"))
                 return caldata.kO;
             if (Name.Equals("Threshold"))
                 return caldata.Threshold;
@@ -554,8 +554,8 @@ namespace RalsaRo
                 data.AL1HYS = (float)((Int16)((_ReadData[(UInt32)fibremini_index_t.iAL1HYS + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iAL1HYS]))/10;
                 data.AL2SP = (float)((Int16)((_ReadData[(UInt32)fibremini_index_t.iAL2SP + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iAL2SP]))/10;
                 data.AL2HYS = (float)((Int16)((_ReadData[(UInt32)fibremini_index_t.iAL2HYS + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iAL2HYS]))/10;
-                data.AveragePeriod = (UInt16)(((_ReadData[(UInt32)fibremini_index_t.iAveragePeriod + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iAveragePeriod]) / 10);
-                data.HoldPeriod = (UInt16)(((_ReadData[(UInt32)fibremini_index_t.iHoldPeriod + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iHoldPeriod]) / 10);
+                data.AveragePeriod = (float)((_ReadData[(UInt32)fibremini_index_t.iAveragePeriod + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iAveragePeriod]) / 10;
+                data.HoldPeriod = (float)((_ReadData[(UInt32)fibremini_index_t.iHoldPeriod + 1] << 8) + _ReadData[(UInt32)fibremini_index_t.iHoldPeriod]) / 10;
                 data.Emissivity = (float)((Int16)((_ReadData[(UInt16)fibremini_index_t.iEmissivity + 1] << 8) + _ReadData[(UInt16)fibremini_index_t.iEmissivity])) / 10000;
                 data.AL1STA0 = (UInt16)((_ReadData[(UInt16)fibremini_index_t.iAL1STA0 + 1] << 8) + _ReadData[(UInt16)fibremini_index_t.iAL1STA0]);
                 data.AL2STA0 = (UInt16)((_ReadData[(UInt16)fibremini_index_t.iAL2STA0 + 1] << 8) + _ReadData[(UInt16)fibremini_index_t.iAL2STA0]);

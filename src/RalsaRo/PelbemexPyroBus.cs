@@ -210,8 +210,8 @@ namespace RalsaRo
 
 
             // Bit 7 of the status word switches reflected-temperature compensation. The other bits
-            // are copied from the last polled SystemStatus, so they are only current once a poll
-            // has succeeded.
+            // are copied from the last polled or staged SystemStatus, so they are only current once
+            // a poll has succeeded.
             if (ReflectedTempEnable)
             {
                 _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus | (1 << 7));
@@ -224,6 +224,9 @@ namespace RalsaRo
             }
 
 
+            // Later writes build on the staged status until the next poll reads it back.
+            data.SystemStatus = (UInt16)(_WriteData[(int)pyrobus_index_t.iSystemStatus] + (_WriteData[(int)pyrobus_index_t.iSystemStatus + 1] << 8));
+
             //Emissivity
             var R2 = new InterfaceRequest();
             R2.slave = _SlaveAddress;
@@ -234,6 +237,7 @@ namespace RalsaRo
             R2.quantity2 = 1;
             R2.repeat = false;
             R2.attempt = 0;
+            R2.onfinish = ProcessWrite;
             _RequestList.InsertNext(R2);
 
             //Reflected Temperature and SysStatus
@@ -248,7 +252,7 @@ namespace RalsaRo
             R3.quantity2 = 2;
             R3.repeat = false;
             R3.attempt = 0;
-            R2.onfinish = ProcessWrite;
+            R3.onfinish = ProcessWrite;
 
 
             _RequestList.InsertNext(R3);
@@ -266,17 +270,17 @@ namespace RalsaRo
                 ((uint)fov << 24) |
                 ((uint)sentype << 20);
 
-            // The bytes are staged in the calibration write buffer, at byte offsets 2–5 taken from
-            // the live-block index map.
-            _CalWriteData[(int)pyrobus_index_t.iSensorid] = (byte)(Temp);
-            _CalWriteData[(int)pyrobus_index_t.iSensorid + 1] = (byte)(Temp >> 8);
-            _CalWriteData[(int)pyrobus_index_t.iSensorid + 2] = (byte)(Temp >> 16);
-            _CalWriteData[(int)pyrobus_index_t.iSensorid + 3] = (byte)(Temp >> 24);
+            // The bytes are staged in the live-block write buffer, at byte offsets 2–5, apart from
+            // the calibration writes.
+            _WriteData[(int)pyrobus_index_t.iSensorid] = (byte)(Temp);
+            _WriteData[(int)pyrobus_index_t.iSensorid + 1] = (byte)(Temp >> 8);
+            _WriteData[(int)pyrobus_index_t.iSensorid + 2] = (byte)(Temp >> 16);
+            _WriteData[(int)pyrobus_index_t.iSensorid + 3] = (byte)(Temp >> 24);
             var R1 = new InterfaceRequest();
 
             R1.slave = _SlaveAddress;
             R1.command = (byte)Interface_Commands.MB_MW;
-            R1.data2 = _CalWriteData;
+            R1.data2 = _WriteData;
             R1.index2 = (byte)pyrobus_index_t.iSensorid;
             R1.address2 = (byte)pyrobus_address_t.aSensorid;
             R1.quantity2 = 2;
@@ -402,6 +406,9 @@ namespace RalsaRo
                     break;
             }
 
+            // Later writes build on the staged status until the next poll reads it back.
+            data.SystemStatus = (UInt16)(_WriteData[(int)pyrobus_index_t.iSystemStatus] + (_WriteData[(int)pyrobus_index_t.iSystemStatus + 1] << 8));
+
             //Write Average Period
             if (AveragePeriod == 0)
             {
@@ -410,8 +417,8 @@ namespace RalsaRo
             }
             else
             {
-                // Periods go out in counts of 1/20, so 1.5 gives 30. Process divides by 20 in
-                // integers, so 30 reads back as 1.
+                // Periods go out in counts of 1/20, so 1.5 gives 30. Process divides by 20, so 30
+                // reads back as 1.5.
                 _WriteData[(int)pyrobus_index_t.iAveragePeriod] = (byte)(UInt16)(AveragePeriod * 20);
                 _WriteData[(int)pyrobus_index_t.iAveragePeriod + 1] = (byte)((UInt16)(AveragePeriod * 20) >> 8);
             }
@@ -691,8 +698,8 @@ namespace RalsaRo
                 data.SystemStatus = (UInt16)((_ReadData[21] << 8) + _ReadData[20]);
                 // Registers hold counts of 1/20. Integer division drops the fraction, so 30 counts
                 // reads as 1.
-                data.AveragePeriod = (UInt16)(((_ReadData[23] << 8) + _ReadData[22]) / 20);
-                data.HoldPeriod = (UInt16)(((_ReadData[25] << 8) + _ReadData[24]) / 20);
+                data.AveragePeriod = (float)((_ReadData[23] << 8) + _ReadData[22]) / 20;
+                data.HoldPeriod = (float)((_ReadData[25] << 8) + _ReadData[24]) / 20;
 
 
                 // Bit 2 clear means hold is off. Otherwise bit 3 picks peak (set) or valley

@@ -225,8 +225,8 @@ namespace RalsaRo
             this._WriteData[(int)pyromini_index_t.iReflectedTemp + 1] = (byte)((UInt16)(Int16)Math.Round(ReflectedTemp * 10, 0) >> 8);
 
             // Only bit 0x0080 of the status low byte is changed; every other bit is copied from
-            // the last polled SystemStatus, so a status that is stale or zeroed after failures is
-            // written back as it stands.
+            // the last polled or staged SystemStatus, so a status that is stale or zeroed after
+            // failures is written back as it stands.
             if (ReflectedTempEnable)
             {
                 this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(this.data.SystemStatus | 0x0080);
@@ -237,6 +237,9 @@ namespace RalsaRo
                 this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(this.data.SystemStatus & 0xFF7F);
                 this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
             }
+
+            // Later writes build on the staged status until the next poll reads it back.
+            this.data.SystemStatus = (UInt16)(this._WriteData[(int)pyromini_index_t.iSystemStatus] + (this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] << 8));
 
             // Function code 23 writes three registers (emissivity, reflected temperature, status)
             // and, in the same transaction, reads back the whole live block into _ReadData.
@@ -268,18 +271,18 @@ namespace RalsaRo
             tmp |= (uint)fov << 24;
             tmp |= (uint)sentype << 20;
 
-            // Stages the bytes in the calibration write buffer at the live-block offset 2; that
-            // buffer is 30 bytes, so the offset fits, but it overlaps the DACA_Hi staging bytes.
-            this._CalWriteData[(int)pyromini_index_t.iSensorid + 0] = (byte)tmp;
-            this._CalWriteData[(int)pyromini_index_t.iSensorid + 1] = (byte)(tmp >> 8);
-            this._CalWriteData[(int)pyromini_index_t.iSensorid + 2] = (byte)(tmp >> 16);
-            this._CalWriteData[(int)pyromini_index_t.iSensorid + 3] = (byte)(tmp >> 24);
+            // Stages the bytes in the live-block write buffer at their own offset 2, apart from
+            // the calibration writes.
+            this._WriteData[(int)pyromini_index_t.iSensorid + 0] = (byte)tmp;
+            this._WriteData[(int)pyromini_index_t.iSensorid + 1] = (byte)(tmp >> 8);
+            this._WriteData[(int)pyromini_index_t.iSensorid + 2] = (byte)(tmp >> 16);
+            this._WriteData[(int)pyromini_index_t.iSensorid + 3] = (byte)(tmp >> 24);
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
             // Function code 16 writes multiple registers; here two registers at address 2.
             AddressSource.command = 16;
-            AddressSource.data2 = this._CalWriteData;
+            AddressSource.data2 = this._WriteData;
             AddressSource.index2 = (int)pyromini_index_t.iSensorid;
             AddressSource.address2 = (int)pyromini_address_t.aSensorid;
             AddressSource.quantity2 = 2;
@@ -400,6 +403,9 @@ namespace RalsaRo
                     break;
             }
 
+            // Later writes build on the staged status until the next poll reads it back.
+            this.data.SystemStatus = (UInt16)(this._WriteData[(int)pyromini_index_t.iSystemStatus] + (this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] << 8));
+
             // Periods are sent in units of 1/20 s, so 2.5 s becomes 50. A period of 0 is sent as 1
             // rather than 0.
             if (AveragePeriod == 0)
@@ -409,8 +415,8 @@ namespace RalsaRo
             }
             else
             {
-                // Process divides the register value by 20 using integer division, so the period
-                // it reports is in whole seconds, for example 50 becomes 2 and 30 becomes 1.
+                // Process divides the register value by 20, so the period it reports is in
+                // seconds, for example 50 becomes 2.5 and 30 becomes 1.5.
                 this._WriteData[(int)pyromini_index_t.iAveragePeriod] = (byte)(UInt16)(AveragePeriod * 20);
                 this._WriteData[(int)pyromini_index_t.iAveragePeriod + 1] = (byte)((UInt16)(AveragePeriod * 20) >> 8);
             }
@@ -583,7 +589,7 @@ namespace RalsaRo
             if (Name.Equals("kA"))
                 return this.caldata.kA;
 
-            if (Name.Equals("kO;"))
+            if (Name.Equals("kO"))
                 return this.caldata.kO;
 
             if (Name.Equals("Threshold"))
@@ -755,8 +761,8 @@ namespace RalsaRo
                 this.data.AL2SP = (float)((Int16)((this._ReadData[(int)pyromini_index_t.iAL2SP + 1] << 8) + this._ReadData[(int)pyromini_index_t.iAL2SP + 0])) / 10.0f;
                 this.data.AL2HYS = (float)((Int16)((this._ReadData[(int)pyromini_index_t.iAL2HYS + 1] << 8) + this._ReadData[(int)pyromini_index_t.iAL2HYS + 0])) / 10.0f;
                 this.data.SystemStatus = (UInt16)((this._ReadData[(int)pyromini_index_t.iSystemStatus + 1] << 8) + this._ReadData[(int)pyromini_index_t.iSystemStatus + 0]);
-                this.data.AveragePeriod = (UInt16)(((this._ReadData[(int)pyromini_index_t.iAveragePeriod + 1] << 8) + this._ReadData[(int)pyromini_index_t.iAveragePeriod + 0]) / 20);
-                this.data.HoldPeriod = (UInt16)(((this._ReadData[(int)pyromini_index_t.iHoldPeriod + 1] << 8) + this._ReadData[(int)pyromini_index_t.iHoldPeriod + 0]) / 20);
+                this.data.AveragePeriod = (float)((this._ReadData[(int)pyromini_index_t.iAveragePeriod + 1] << 8) + this._ReadData[(int)pyromini_index_t.iAveragePeriod + 0]) / 20;
+                this.data.HoldPeriod = (float)((this._ReadData[(int)pyromini_index_t.iHoldPeriod + 1] << 8) + this._ReadData[(int)pyromini_index_t.iHoldPeriod + 0]) / 20;
                 if ((this.data.SystemStatus & 0x0004) == 0)
                     this.data.HoldMode = ProcessingType.HoldOff;
                 else if ((this.data.SystemStatus & 0x0008) != 0)
@@ -837,6 +843,7 @@ namespace RalsaRo
                 this.caldata.Offset = (float)((Int16)((this._CalReadData[(int)pyromini_cal_index_t.iOffset + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.iOffset + 0])) / 10000.0f;
                 this.caldata.kA = (float)((Int16)((this._CalReadData[(int)pyromini_cal_index_t.ikA + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.ikA + 0])) / (float)RangeMax;
                 this.caldata.kO = (float)((Int16)((this._CalReadData[(int)pyromini_cal_index_t.ikO + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.ikO + 0])) / (float)RangeMax;
+                this.caldata.Threshold = (UInt16)((this._CalReadData[(int)pyromini_cal_index_t.iThreshold + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.iThreshold + 0]);
                 this.caldata.L_A = (float)((Int16)((this._CalReadData[(int)pyromini_cal_index_t.iL_A + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.iL_A + 0])) / 100.0f;
                 this.caldata.L_O = (float)((Int16)((this._CalReadData[(int)pyromini_cal_index_t.iL_O + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.iL_O + 0])) / 100.0f;
                 this.caldata.V_ATS = (float)((Int16)((this._CalReadData[(int)pyromini_cal_index_t.iV_ATS + 1] << 8) + this._CalReadData[(int)pyromini_cal_index_t.iV_ATS + 0])) * 10e-6f;

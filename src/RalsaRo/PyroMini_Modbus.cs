@@ -31,9 +31,9 @@ namespace RalsaRo
         public Single? T_Low;
         public Single? T_High;
         public UInt16 SystemStatus;
-        public UInt16 AveragePeriod;
+        public float AveragePeriod;
         public ProcessingType HoldMode;
-        public UInt16 HoldPeriod;
+        public float HoldPeriod;
         public Single? Emissivity;
         public Single? AL1SP;
         public Single? AL1HYS;

@@ -285,8 +285,8 @@ namespace RalsaRo
         // ==================
         protected void WriteCompensation(float Emissivity, float ReflectedTemp, bool ReflectedTempEnable)
         {
-            _WriteData[(int)ci5344_digi_index_t.iEmissivity]     = (byte)((UInt16)(Emissivity * 10000));
-            _WriteData[(int)ci5344_digi_index_t.iEmissivity + 1] = (byte)(((UInt16)(Emissivity * 10000))>>8);
+            _WriteData[(int)ci5344_digi_index_t.iEmissivity]     = (byte)((UInt16)Math.Round(Emissivity * 10000));
+            _WriteData[(int)ci5344_digi_index_t.iEmissivity + 1] = (byte)(((UInt16)Math.Round(Emissivity * 10000))>>8);
 
             _WriteData[(int)ci5344_digi_index_t.iReflectedTemp]     = (byte)((UInt16)(Int16)(Math.Round(ReflectedTemp*10,0)));
             _WriteData[(int)ci5344_digi_index_t.iReflectedTemp + 1] = (byte)(((UInt16)(Int16)(Math.Round(ReflectedTemp*10,0))) >> 8);

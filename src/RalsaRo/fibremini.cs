@@ -28,9 +28,9 @@ namespace RalsaRo
         public float? T_Low;
         public float? T_High;
         public UInt16 SystemStatus;
-        public UInt16 AveragePeriod;
+        public float AveragePeriod;
         public ProcessingType HoldMode = ProcessingType.HoldOff;
-        public UInt16 HoldPeriod;
+        public float HoldPeriod;
         public float? Emissivity;
         public float? AL1SP;
         public float? AL1HYS;

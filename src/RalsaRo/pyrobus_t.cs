@@ -32,12 +32,11 @@ namespace RalsaRo
         /// </summary>
         public UInt16 SystemStatus; // mini
         /// <summary>
-        /// Average and hold periods are held in whole seconds after integer division of the 1/20 s
-        /// register values.
+        /// Average and hold periods are held in seconds, the 1/20 s register values divided by 20.
         /// </summary>
-        public UInt16 AveragePeriod;    // mini
+        public float AveragePeriod;    // mini
         public ProcessingType HoldMode; // mini
-        public UInt16 HoldPeriod;   // mini
+        public float HoldPeriod;   // mini
         public Nullable<float> Emissivity;  // mini
 
         // generic (plus light family)

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO.Ports;
+using System.Threading;
 using RalsaRo;
 using Xunit;
 
@@ -28,6 +31,35 @@ namespace PelbeDex.Tests
             new CRC().Append_CRC(frame, ref length, true);
             Assert.Equal(9, length);
             Assert.Equal(new byte[] { 0x84, 0x0A }, new[] { frame[7], frame[8] });
+        }
+    }
+
+    public class ModbusTests
+    {
+        [Fact]
+        public void WritesAndReadsBackAHundredRegistersInOneFrameEach()
+        {
+            using (var sensor = new SimulatedSensor("pyrominibus", 1))
+            {
+                var bus = new Modbus(sensor.Port, 9600, Parity.None, StopBits.One, 8, false);
+                var list = new InterfaceRequestList(bus);
+                byte[] written = new byte[200], read = new byte[200];
+                for (int i = 0; i < written.Length; i++) written[i] = (byte)i;
+                var results = new List<Interface_Returns>();
+                InterfaceRequestFunction done = arg => { results.Add(bus.GetStatus()); return 1; };
+                list.InsertAtEnd(new InterfaceRequest { slave = 1, command = 16, address2 = 200, quantity2 = 100, data2 = written, onfinish = done });
+                list.InsertAtEnd(new InterfaceRequest { slave = 1, command = 3, address1 = 200, quantity1 = 100, data1 = read, onfinish = done });
+
+                var end = DateTime.Now.AddSeconds(10);
+                while (results.Count < 2 && DateTime.Now < end)
+                {
+                    list.Process();
+                    Thread.Sleep(20);
+                }
+                Assert.Equal(new[] { Interface_Returns.R_MB_OK, Interface_Returns.R_MB_OK }, results.ToArray());
+                Assert.Equal(0x0100, sensor.Word(200));
+                Assert.Equal(written, read);
+            }
         }
     }
 

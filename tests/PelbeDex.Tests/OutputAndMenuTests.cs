@@ -140,6 +140,17 @@ namespace PelbeDex.Tests
                 Assert.All(lines.Skip(2), row => Assert.Equal("25.30000,0.01234,0.00567", row));
                 Assert.True(Ui.Field<ToolStripMenuItem>(rig.Splash, "startToolStripMenuItem").Enabled);
             }
+
+            using (var other = new Rig("pyrobus"))
+            {
+                string file = Path.GetTempFileName();
+                Ui.Field<SaveFileDialog>(other.Splash, "saveFileDialog1").FileName = file;
+                Ui.Call(other.Splash, "saveFileDialog1_FileOk", other.Splash, new CancelEventArgs());
+                Ui.Click(other.Splash, "timer3_Tick");
+                Ui.Field<ToolStripMenuItem>(other.Splash, "stopToolStripMenuItem").PerformClick();
+                Assert.Equal(new[] { "New test", "" }, File.ReadAllLines(file));
+                File.Delete(file);
+            }
         }
     }
 }

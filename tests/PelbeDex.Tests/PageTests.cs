@@ -71,6 +71,7 @@ namespace PelbeDex.Tests
                 var opened = Find(rig, pages[i]);
                 Assert.NotNull(opened);
                 Ui.Click(opened, "button1_Click");
+                Assert.True(opened.IsDisposed);
                 Assert.NotNull(Find(rig, menu));
             }
             return shown;
@@ -85,6 +86,9 @@ namespace PelbeDex.Tests
         [InlineData("pyrobus", "0235", "01")]
         [InlineData("extemp", "01235", "012")]
         [InlineData("ci5344", "02345", "012")]
+        [InlineData("pyromini", "01235", "01")]
+        [InlineData("pyrominibus", "02345", "01")]
+        [InlineData("fibremini", "01235", "01")]
         public void SettingsOfferThePagesTheSensorsPanelHandles(string family, string settings, string calibration)
         {
             using (var rig = new Rig(family))

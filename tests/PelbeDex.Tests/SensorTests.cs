@@ -41,12 +41,16 @@ namespace PelbeDex.Tests
         public void PyroMiniUsbAdapterShowsItsFilteredTemperature() { ShowsFilteredTemperature("pyrominibus", 255, OEM.PyroMiniUSB, null, "123.2°C"); }
 
         [Fact]
-        public void Ci5344ShowsItsFilteredTemperatureWhereSensorListWouldJoinIt()
+        public void Ci5344ShowsItsFilteredTemperatureUnderTheOemsName()
         {
-            using (var rig = new Rig("ci5344"))
+            string name = OEM.CI5344_Digi;
+            OEM.CI5344_Digi = "OS-CI5344";
+            OEM.CI5344_Digi_Supported = true;
+            try { ShowsFilteredTemperature("ci5344", 1, "", OEM.CI5344_Digi, "123.2°C"); }
+            finally
             {
-                var page = Ui.Find<Panel_Temperature>(rig.Panel);
-                Assert.True(rig.Run(() => Ui.Text(page, "label1") == "123.2°C"));
+                OEM.CI5344_Digi = name;
+                OEM.CI5344_Digi_Supported = false;
             }
         }
 
@@ -145,6 +149,18 @@ namespace PelbeDex.Tests
                 Assert.Equal(new[] { "Enter an address in the range 1 - 255" }, Ui.Messages(() => Ui.Click(sensors, "bitmapButton1_Click")));
             }
             Assert.Equal(0, added);
+            sensors.Dispose();
+
+            OEM.PyroMini_Supported = false;
+            sensors = new SensorList();
+            sensors.ShowForm((d, p) => added++, new PortInfo("", "/tmp/none", null), ref ports);
+            list = Ui.Field<ListView>(sensors, "listView1");
+            list.Items.Cast<ListViewItem>().First(i => i.Text == OEM.ExTemp).Selected = true;
+            Assert.False(Ui.Field<TextBox>(sensors, "textBox1").Enabled);
+            list.SelectedItems[0].Selected = false;
+            list.Items[3].Selected = true;
+            Assert.True(Ui.Field<TextBox>(sensors, "textBox1").Enabled);
+            OEM.PyroMini_Supported = true;
             sensors.Dispose();
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using RalsaRo;
 using Xunit;
@@ -104,6 +105,13 @@ namespace PelbeDex.Tests
                 Ui.Type(calibration, "textBox1", "4");
                 Assert.Single(Ui.Messages(() => Ui.Click(calibration, "button2_Click")));
 
+                var serial = rig.Open<Panel_SerialNo_FOV>(PageListItem.P_SerialNo_FOV);
+                foreach (var bad in new[] { "abc", "", "99999999999" })
+                {
+                    Ui.Type(serial, "textBox1", bad);
+                    Assert.Equal(new[] { "All settings must be complete" }, Ui.Messages(() => Ui.Click(serial, "button2_Click")));
+                }
+
                 rig.Run(() => false, 1);
                 Assert.Equal(new[] { 9000, 0, 10000, 20, 10000 }, new[] { rig.Sensor.Word(20), rig.Sensor.Word(30), rig.Sensor.Word(32), rig.Sensor.Word(26), rig.Sensor.Word(66) });
             }
@@ -120,15 +128,21 @@ namespace PelbeDex.Tests
         {
             using (var rig = new Rig(family))
             {
+                if (!RegisterMapped(family))
+                {
+                    var compensation = rig.Open<Panel_Emissivity>(PageListItem.P_Emissivity);
+                    ((CheckBox)compensation.Controls.Find("checkBox1", true)[0]).Checked = true;
+                    Ui.Click(compensation, "button2_Click");
+                }
                 var page = rig.Open<Panel_Processing>(PageListItem.P_Processing);
                 ((RadioButton)page.Controls.Find("radioButton3", true)[0]).Checked = true;
                 Ui.Type(page, "textBox1", "5");
                 Ui.Type(page, "textBox2", "2");
                 Ui.Click(page, "button2_Click");
 
-                Func<bool> peak = () => RegisterMapped(family) ? rig.Sensor.Word(mode) == 2 : (rig.Sensor.Word(mode) & 0x0C) == 0x0C;
-                Assert.True(rig.Run(() => peak() && rig.Sensor.Word(hold) == 5 * perSecond && rig.Sensor.Word(average) == 2 * perSecond));
-                Assert.True(rig.Run(() => Convert.ToInt32(rig.Device.Get("HoldMode")) == (int)ProcessingType.HoldPeak));
+                Func<bool> peak = () => RegisterMapped(family) ? rig.Sensor.Word(mode) == 2 : (rig.Sensor.Word(mode) & 0x8C) == 0x8C;
+                Assert.True(rig.Run(() => peak() && rig.Sensor.Word(hold) == 5 * perSecond && rig.Sensor.Word(average) == 2 * perSecond, 20));
+                Assert.True(rig.Run(() => Convert.ToInt32(rig.Device.Get("HoldMode")) == (int)ProcessingType.HoldPeak, 20));
 
                 page = rig.Open<Panel_Processing>(PageListItem.P_Processing);
                 Assert.True(((RadioButton)page.Controls.Find("radioButton3", true)[0]).Checked);
@@ -166,6 +180,10 @@ namespace PelbeDex.Tests
                     Assert.True(rig.Run(() => rig.Sensor.Word(gain) == 12500 && (short)rig.Sensor.Word(gain + 2) == -5000
                         && (!extemp || (short)rig.Sensor.Word(0x48) == -250 && rig.Sensor.Word(0x46) == 1500)));
                 Assert.True(rig.Run(() => Convert.ToSingle(rig.Device.Get("Offset")) == -0.5f));
+                if (family == "pyromini" || family == "extemp")
+                    Assert.Equal(500, Convert.ToInt32(rig.Device.Get("Threshold")));
+                if (family == "pyromini" || family == "fibremini")
+                    Assert.Equal(0f, Convert.ToSingle(rig.Device.Get("kO")));
 
                 page = rig.Open<Panel_CalibrationParams>(PageListItem.P_Calibration);
                 Assert.Equal(new[] { "1.2500", "-0.5000" }, new[] { Ui.Text(page, "textBox1"), Ui.Text(page, "textBox2") });
@@ -208,10 +226,12 @@ namespace PelbeDex.Tests
                 var fovs = (ComboBox)page.Controls.Find("comboBox1", true)[0];
                 Assert.Equal(new[] { type, fov }, new[] { types.SelectedIndex, fovs.SelectedIndex });
                 Assert.Equal("012345", Ui.Text(page, "textBox1"));
+                Assert.Equal(types.Items.Count, types.Items.Cast<object>().Distinct().Count());
 
                 fovs.SelectedIndex = 1 - fov;
                 Ui.Type(page, "textBox1", "54321");
                 Ui.Click(page, "button2_Click");
+                Ui.Click(rig.Open<Panel_CalibrationParams>(PageListItem.P_Calibration), "button2_Click");
 
                 Assert.True(rig.Run(() => Convert.ToUInt32(rig.Device.Get("SerialNo")) == 54321 && Convert.ToInt32(rig.Device.Get("SenFOV")) == 1 - fov));
                 page = rig.Open<Panel_SerialNo_FOV>(PageListItem.P_SerialNo_FOV);
