@@ -227,6 +227,7 @@ namespace PelbeDex.Tests
                 Assert.Equal(new[] { type, fov }, new[] { types.SelectedIndex, fovs.SelectedIndex });
                 Assert.Equal("012345", Ui.Text(page, "textBox1"));
                 Assert.Equal(types.Items.Count, types.Items.Cast<object>().Distinct().Count());
+                Assert.Equal(family == "extemp" ? 125 : 1, Convert.ToInt32(rig.Device.Get("ModbusAddr")));
 
                 fovs.SelectedIndex = 1 - fov;
                 Ui.Type(page, "textBox1", "54321");
