@@ -153,15 +153,21 @@ namespace PelbeDex.Tests
 
             OEM.PyroMini_Supported = false;
             sensors = new SensorList();
-            sensors.ShowForm((d, p) => added++, new PortInfo("", "/tmp/none", null), ref ports);
-            list = Ui.Field<ListView>(sensors, "listView1");
-            list.Items.Cast<ListViewItem>().First(i => i.Text == OEM.ExTemp).Selected = true;
-            Assert.False(Ui.Field<TextBox>(sensors, "textBox1").Enabled);
-            list.SelectedItems[0].Selected = false;
-            list.Items[3].Selected = true;
-            Assert.True(Ui.Field<TextBox>(sensors, "textBox1").Enabled);
-            OEM.PyroMini_Supported = true;
-            sensors.Dispose();
+            try
+            {
+                sensors.ShowForm((d, p) => added++, new PortInfo("", "/tmp/none", null), ref ports);
+                list = Ui.Field<ListView>(sensors, "listView1");
+                list.Items.Cast<ListViewItem>().First(i => i.Text == OEM.ExTemp).Selected = true;
+                Assert.False(Ui.Field<TextBox>(sensors, "textBox1").Enabled);
+                list.SelectedItems[0].Selected = false;
+                list.Items[3].Selected = true;
+                Assert.True(Ui.Field<TextBox>(sensors, "textBox1").Enabled);
+            }
+            finally
+            {
+                OEM.PyroMini_Supported = true;
+                sensors.Dispose();
+            }
         }
     }
 }
