@@ -27,7 +27,7 @@ namespace DrameRo
             this.detach();
             this.timer_event = e;
             // Period is in seconds; 0.25 becomes an Interval of 250 ms.
-            timer.Interval = (double)(period * 1000f);
+            timer.Interval = period * 1000f;
             timer.Elapsed += e;
             timer.Enabled = true;
         }

@@ -35,8 +35,7 @@ namespace RalsaRo
             {
                 _serial = new Serial(comport);
                 _ModbusTimer = new Timeout();
-                // This constructor never assigns status. Any use of it relies on status being set
-                // elsewhere before SendRequest.
+                // status comes from the PelbemexInterface constructor.
                 SetSerial(9600, Parity.None, StopBits.One, 8, false);
                 // The 0.02 s default is added to the reply timeout to allow for the slave's
                 // turnaround time.
@@ -160,9 +159,9 @@ namespace RalsaRo
                 }
                 
                 // Construct Request
-                _TxBuffer[len++] = (byte)Slave;
-                _TxBuffer[len++] = (byte)0x50;
-                _TxBuffer[len++] = (byte)0xAA;
+                _TxBuffer[len++] = Slave;
+                _TxBuffer[len++] = (byte)Interface_Commands.MB_UC;
+                _TxBuffer[len++] = (byte)Interface_Commands.MB_UK;
 
                 _CRC.Append_CRC(_TxBuffer, ref len, _PreAmble);
                 
@@ -258,8 +257,8 @@ namespace RalsaRo
                 _TxBuffer[len++] = (byte)(Address & 0x00FF);
                 // The caller stores words low byte first, so the high byte at WriteIndex+1 is sent
                 // first to keep the wire order big-endian.
-                _TxBuffer[len++] = (byte)(WriteData[WriteIndex+1]);
-                _TxBuffer[len++] = (byte)(WriteData[WriteIndex+0]);
+                _TxBuffer[len++] = WriteData[WriteIndex+1];
+                _TxBuffer[len++] = WriteData[WriteIndex+0];
 
                 _CRC.Append_CRC(_TxBuffer, ref len, _PreAmble);
                 
@@ -309,8 +308,8 @@ namespace RalsaRo
                         
                 for (int i = 0; i < NoOfWords; i++)
                 {
-                    _TxBuffer[len++] = (byte)(WriteData[WriteIndex + (2 * i) + 1]);
-                    _TxBuffer[len++] = (byte)(WriteData[WriteIndex + (2 * i)]);
+                    _TxBuffer[len++] = WriteData[WriteIndex + (2 * i) + 1];
+                    _TxBuffer[len++] = WriteData[WriteIndex + (2 * i)];
                 }
 
                 _CRC.Append_CRC(_TxBuffer, ref len, _PreAmble);
@@ -355,7 +354,6 @@ namespace RalsaRo
                 }
                 
                 _RxCount = 0;
-                _RxCount = 0;
                 // Only the read half comes back, so the reply length follows the same rule as
                 // MB_Read.
                 _ExpectedRxCount = 5 + NoOfReadWords * 2;
@@ -383,8 +381,8 @@ namespace RalsaRo
                 
                 for (int i = 0; i < NoOfWriteWords; i++)
                 {
-                    _TxBuffer[len++] = (byte)(WriteData[WriteIndex + (2 * i) + 1]);
-                    _TxBuffer[len++] = (byte)(WriteData[WriteIndex + (2 * i)]);
+                    _TxBuffer[len++] = WriteData[WriteIndex + (2 * i) + 1];
+                    _TxBuffer[len++] = WriteData[WriteIndex + (2 * i)];
                 }
                 
                 _CRC.Append_CRC(_TxBuffer, ref len, _PreAmble);

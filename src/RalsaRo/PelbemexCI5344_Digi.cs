@@ -205,7 +205,7 @@ namespace RalsaRo
 
             // Unlock
             InterfaceRequest iRequest1 = new InterfaceRequest();
-            iRequest1.command    = 16;
+            iRequest1.command    = (byte)Interface_Commands.MB_MW;
             iRequest1.slave      = SlaveAddress;
 
             iRequest1.address1   = (UInt16)ci5344_digi_address_t.aSenType;
@@ -225,7 +225,7 @@ namespace RalsaRo
 
             // Read
             InterfaceRequest iRequest2 = new InterfaceRequest();
-            iRequest2.command    = 3;
+            iRequest2.command    = (byte)Interface_Commands.MB_RD;
             iRequest2.slave      = SlaveAddress;
 
             iRequest2.address1   = (UInt16)ci5344_digi_address_t.aSenType;
@@ -241,7 +241,7 @@ namespace RalsaRo
 
             // Read Calibration data
             InterfaceRequest iRequest3 = new InterfaceRequest();
-            iRequest3.command   = 3;
+            iRequest3.command   = (byte)Interface_Commands.MB_RD;
             iRequest3.slave     = SlaveAddress;
 
             iRequest3.address1  = (UInt16)ci5344_digi_cal_address_t.aV_OTS1;
@@ -304,7 +304,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1          = new InterfaceRequest();
             iRequest1.slave                     = _SlaveAddress;
-            iRequest1.command                   = 16;
+            iRequest1.command                   = (byte)Interface_Commands.MB_MW;
             iRequest1.address1                  = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                    = 0;
             iRequest1.data1                     = _ReadData;
@@ -330,7 +330,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = 0;
             iRequest1.data1                 = _ReadData;
@@ -362,7 +362,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = 0;
             iRequest1.data1                 = _ReadData;
@@ -401,7 +401,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = 0;
             iRequest1.data1                 = _ReadData;
@@ -435,7 +435,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = 0;
             iRequest1.data1                 = _ReadData;
@@ -467,7 +467,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = (UInt16)ci5344_digi_cal_index_t.iV_OTS1;
             iRequest1.data1                 = _ReadData;
@@ -496,7 +496,7 @@ namespace RalsaRo
             
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = 0;
             iRequest1.data1                 = _ReadData;
@@ -564,7 +564,7 @@ namespace RalsaRo
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
-            iRequest1.command               = 16;
+            iRequest1.command               = (byte)Interface_Commands.MB_MW;
             iRequest1.address1              = (UInt16)ci5344_digi_address_t.aSenType;
             iRequest1.index1                = 0;
             iRequest1.data1                 = _ReadData;
@@ -587,7 +587,7 @@ namespace RalsaRo
             iRequest1.slave             = _SlaveAddress;
             // Function 6 writes a single register and asks for no read-back. Once it succeeds, the
             // device may answer at the new address and not at _SlaveAddress.
-            iRequest1.command           = 6;
+            iRequest1.command           = (byte)Interface_Commands.MB_WR;
             iRequest1.data2             = _WriteData;
             iRequest1.index2            = (UInt16)ci5344_digi_index_t.iModbusAddr;
             iRequest1.address2          = (UInt16)ci5344_digi_address_t.aModbusAddr;

@@ -180,7 +180,7 @@ namespace RalsaRo
 
             //--- Probe first ---//
             InterfaceRequest probe = new InterfaceRequest();
-            probe.command = 0x50;
+            probe.command = (byte)Interface_Commands.MB_UC;
             probe.slave = SlaveAddress;
             probe.repeat = false;
             probe.attempt = 0;
@@ -198,7 +198,7 @@ namespace RalsaRo
 
             //--- READ Holding Registers from Address 0 to 22 ---//
             InterfaceRequest normal_task = new InterfaceRequest();
-            normal_task.command = 3;
+            normal_task.command = (byte)Interface_Commands.MB_RD;
             normal_task.slave = SlaveAddress;
             normal_task.address1 = 0;
             normal_task.data1 = this._ReadData;
@@ -213,7 +213,7 @@ namespace RalsaRo
 
             //--- READ Holding Registers from Address 0x3E to 0x5A ---//
             InterfaceRequest cal_task = new InterfaceRequest();
-            cal_task.command = 3;
+            cal_task.command = (byte)Interface_Commands.MB_RD;
             cal_task.slave = SlaveAddress;
             cal_task.address1 = 0x3E;
             cal_task.data1 = this._CalReadData;
@@ -229,7 +229,7 @@ namespace RalsaRo
 
             //--- READ Holding Registers from Address 0x74 to 0x78 ---//
             InterfaceRequest comp_task = new InterfaceRequest();
-            comp_task.command = 3;
+            comp_task.command = (byte)Interface_Commands.MB_RD;
             comp_task.slave = SlaveAddress;
             comp_task.address1 = 0x74;
             comp_task.data1 = this._CompReadData;
@@ -298,7 +298,7 @@ namespace RalsaRo
             ir.slave = this._SlaveAddress;
             // Function 23 writes three registers (emissivity, reflected temp, status) and in the
             // same request reads all 23 data registers back into _ReadData.
-            ir.command = 23;
+            ir.command = (byte)Interface_Commands.MB_RW;
             ir.data1 = this._ReadData;
             ir.index1 = 0;
             ir.address1 = 0;
@@ -326,7 +326,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 23;
+            ir.command = (byte)Interface_Commands.MB_RW;
             ir.data1 = this._ReadData;
             ir.index1 = 0;
             ir.address1 = 0;
@@ -353,7 +353,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 16;
+            ir.command = (byte)Interface_Commands.MB_MW;
             ir.data2 = this._CalWriteData;
             ir.index2 = (int)extemp_cal_index_t.iDACA_Lo; 
             ir.address2 = (int)extemp_cal_address_t.aDACA_Lo;
@@ -382,7 +382,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 16;
+            ir.command = (byte)Interface_Commands.MB_MW;
             ir.data2 = this._WriteData;
             // Writes two registers starting at 2, where the data block holds the sensor id, taken
             // from _WriteData bytes 2..5.
@@ -407,7 +407,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 16;
+            ir.command = (byte)Interface_Commands.MB_MW;
             ir.data2 = this._CalWriteData;
             ir.index2 = (int)extemp_cal_index_t.iGain;
             ir.address2 = (int)extemp_cal_address_t.aGain;
@@ -428,7 +428,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 6;
+            ir.command = (byte)Interface_Commands.MB_WR;
             ir.data2 = this._CalWriteData;
             ir.index2 = (int)extemp_cal_index_t.iMode;
             ir.address2 = (int)extemp_cal_address_t.aMode;
@@ -448,7 +448,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 16;
+            ir.command = (byte)Interface_Commands.MB_MW;
             ir.data2 = this._CompWriteData;
             ir.index2 = (int)extemp_comp_index_t.iCOMP_GAIN;
             ir.address2 = (int)extemp_comp_address_t.aCOMP_GAIN;
@@ -472,7 +472,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 16;
+            ir.command = (byte)Interface_Commands.MB_MW;
             ir.data2 = this._CalWriteData;
             ir.index2 = (int)extemp_cal_index_t.ikA;
             ir.address2 = (int)extemp_cal_address_t.akA;
@@ -539,7 +539,7 @@ namespace RalsaRo
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
-            ir.command = 23;
+            ir.command = (byte)Interface_Commands.MB_RW;
             ir.data1 = this._ReadData;
             ir.index1 = 0;
             ir.address1 = 0;

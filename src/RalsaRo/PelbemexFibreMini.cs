@@ -164,7 +164,7 @@ namespace RalsaRo
 
             //unlock the sensor 
             InterfaceRequest req = new InterfaceRequest();
-            req.command = 16;
+            req.command = (byte)Interface_Commands.MB_MW;
             req.slave = SlaveAddress;
             req.address2 = (ushort)fibremini_unlock_address_t.aMode;
             req.data2 = _UnlockWriteData;
@@ -177,7 +177,7 @@ namespace RalsaRo
 
             //read 0 - 27 
             req = new InterfaceRequest();
-            req.command = 3;
+            req.command = (byte)Interface_Commands.MB_RD;
             req.slave = SlaveAddress;
             req.address1 = (ushort)fibremini_address_t.aSensorType;
             req.data1 = _ReadData;
@@ -190,7 +190,7 @@ namespace RalsaRo
 
             //read 144 - 161
             req = new InterfaceRequest();
-            req.command = 3;
+            req.command = (byte)Interface_Commands.MB_RD;
             req.slave = SlaveAddress;
             req.address1 = (ushort)fibremini_cal_address_t.aV_OTS1;
             req.data1 = _CalReadData;
@@ -226,7 +226,7 @@ namespace RalsaRo
         protected void QueueWrite(byte[] data, int index, ushort address, ushort quantity)
         {
             InterfaceRequest req = new InterfaceRequest();
-            req.command = 16;
+            req.command = (byte)Interface_Commands.MB_MW;
             req.slave = _SlaveAddress;
             req.address2 = address;
             req.data2 = data;

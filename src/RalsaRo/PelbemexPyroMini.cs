@@ -151,7 +151,7 @@ namespace RalsaRo
             InterfaceRequest SerialSource = new InterfaceRequest();
             // Function code 80 is sent without a data buffer or onfinish, so its reply is not
             // stored by this class.
-            SerialSource.command = 80;
+            SerialSource.command = (byte)Interface_Commands.MB_UC;
             SerialSource.slave = SlaveAddress;
             SerialSource.repeat = false;
             SerialSource.attempt = 0;
@@ -167,7 +167,7 @@ namespace RalsaRo
             InterfaceRequest AddressSource = new InterfaceRequest();
             // Function code 3 reads holding registers; repeat = true keeps the live block polled
             // continuously, with Process decoding each reply.
-            AddressSource.command = 3;
+            AddressSource.command = (byte)Interface_Commands.MB_RD;
             AddressSource.slave = SlaveAddress;
             AddressSource.address1 = (ushort)pyromini_address_t.aModbusAddr;
             AddressSource.data1 = this._ReadData;
@@ -182,7 +182,7 @@ namespace RalsaRo
             InterfaceRequest CalSource = new InterfaceRequest();
             // A separate repeating read for the calibration registers; ProcessCal decodes it into
             // caldata.
-            CalSource.command = 3;
+            CalSource.command = (byte)Interface_Commands.MB_RD;
             CalSource.slave = SlaveAddress;
             CalSource.address1 = (ushort)pyromini_cal_address_t.aDACA_Lo;
             CalSource.data1 = this._CalReadData;
@@ -245,7 +245,7 @@ namespace RalsaRo
             // and, in the same transaction, reads back the whole live block into _ReadData.
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
-            AddressSource.command = 23;
+            AddressSource.command = (byte)Interface_Commands.MB_RW;
             AddressSource.data1 = this._ReadData;
             AddressSource.index1 = 0;
             AddressSource.address1 = (int)pyromini_index_t.iModbusAddr;
@@ -281,7 +281,7 @@ namespace RalsaRo
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
             // Function code 16 writes multiple registers; here two registers at address 2.
-            AddressSource.command = 16;
+            AddressSource.command = (byte)Interface_Commands.MB_MW;
             AddressSource.data2 = this._WriteData;
             AddressSource.index2 = (int)pyromini_index_t.iSensorid;
             AddressSource.address2 = (int)pyromini_address_t.aSensorid;
@@ -305,7 +305,7 @@ namespace RalsaRo
             AddressSource.slave = this._SlaveAddress;
             // Writes T_Low and T_High (two registers) and reads back the live block in the same
             // transaction.
-            AddressSource.command = 23;
+            AddressSource.command = (byte)Interface_Commands.MB_RW;
             AddressSource.data1 = this._ReadData;
             AddressSource.index1 = 0;
             AddressSource.address1 = (int)pyromini_index_t.iModbusAddr;
@@ -329,7 +329,7 @@ namespace RalsaRo
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
-            AddressSource.command = 16;
+            AddressSource.command = (byte)Interface_Commands.MB_MW;
             AddressSource.data2 = this._CalWriteData;
             AddressSource.index2 = (int)pyromini_cal_index_t.iDACA_Lo;
             AddressSource.address2 = (int)pyromini_cal_address_t.aDACA_Lo;
@@ -352,7 +352,7 @@ namespace RalsaRo
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
-            AddressSource.command = 16;
+            AddressSource.command = (byte)Interface_Commands.MB_MW;
             AddressSource.data2 = this._CalWriteData;
             AddressSource.index2 = (int)pyromini_cal_index_t.iGain;
             AddressSource.address2 = (int)pyromini_cal_address_t.aGain;
@@ -372,7 +372,7 @@ namespace RalsaRo
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
-            AddressSource.command = 6;
+            AddressSource.command = (byte)Interface_Commands.MB_WR;
             AddressSource.data2 = this._CalWriteData;
             AddressSource.index2 = (int)pyromini_cal_index_t.iMode;
             AddressSource.address2 = (int)pyromini_cal_address_t.aMode;
@@ -433,7 +433,7 @@ namespace RalsaRo
 
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
-            AddressSource.command = 23;
+            AddressSource.command = (byte)Interface_Commands.MB_RW;
             AddressSource.data1 = this._ReadData;
             AddressSource.index1 = 0;
             AddressSource.address1 = (int)pyromini_index_t.iModbusAddr;
@@ -458,7 +458,7 @@ namespace RalsaRo
             this._WriteData[(int)pyromini_index_t.iModbusAddr + 1] = 0;
             InterfaceRequest AddressSource = new InterfaceRequest();
             AddressSource.slave = this._SlaveAddress;
-            AddressSource.command = 6;
+            AddressSource.command = (byte)Interface_Commands.MB_WR;
             AddressSource.data2 = this._WriteData;
             AddressSource.index2 = (int)pyromini_index_t.iModbusAddr + 0;
             AddressSource.address2 = (int)pyromini_address_t.aModbusAddr + 0;

@@ -155,7 +155,7 @@ namespace RalsaRo
 
 			// Unlock First request
 
-			req.command = 16;	// Write multiple registers
+			req.command = (byte)Interface_Commands.MB_MW;	// Write multiple registers
 			req.slave = SlaveAddress;
 			req.address1 = (ushort)pyrominibus_address_t.aSenType;
 			req.data1 = _ReadData;
@@ -177,7 +177,7 @@ namespace RalsaRo
 			// Standard fast updates every x ms / Process by defined Process
 			// Read and write only Block 1 (Address 0 until 17 in PyroMiniBus)
 			req = new InterfaceRequest();
-			req.command = 3;	// Read holding registers
+			req.command = (byte)Interface_Commands.MB_RD;	// Read holding registers
 			req.slave = SlaveAddress;
 			req.address1 = (ushort)pyrominibus_address_t.aSenType;
 			req.data1 = _ReadData;
@@ -192,7 +192,7 @@ namespace RalsaRo
 			// Standard fast updates every x ms / Process by definedProcessCal
 			// Read and write only BLock 2 - Standard update  (Address 144 ) until last Address 152
 			req = new InterfaceRequest();
-			req.command = 3;	// Read holding registers
+			req.command = (byte)Interface_Commands.MB_RD;	// Read holding registers
 			req.slave = SlaveAddress;
 			req.address1 = (ushort)pyrominibus_cal_address_t.aV_OTS1;
 			req.data1 = _CalReadData;
@@ -265,7 +265,7 @@ namespace RalsaRo
 			// and also reads block 1 back into _ReadData.
 			InterfaceRequest req = new InterfaceRequest();
 			req.slave = _SlaveAddress;
-			req.command = 16;	// Write multiple registers
+			req.command = (byte)Interface_Commands.MB_MW;	// Write multiple registers
 			req.address1 = (ushort)pyrominibus_address_t.aSenType;
 			req.index1 = (int)pyrominibus_index_t.iSenType;
 			req.data1 = _ReadData;
@@ -296,7 +296,7 @@ namespace RalsaRo
 
 			InterfaceRequest req = new InterfaceRequest();
 			req.slave = _SlaveAddress;
-			req.command = 16;	// Write multiple registers
+			req.command = (byte)Interface_Commands.MB_MW;	// Write multiple registers
 			req.address1 = (ushort)pyrominibus_address_t.aSenType;
 			req.index1 = (int)pyrominibus_index_t.iSenType;
 			req.data1 = _ReadData;
@@ -351,7 +351,7 @@ namespace RalsaRo
 
 			InterfaceRequest req = new InterfaceRequest();
 			req.slave = _SlaveAddress;
-			req.command = 16;	// Write multiple registers
+			req.command = (byte)Interface_Commands.MB_MW;	// Write multiple registers
 			req.address1 = (ushort)pyrominibus_address_t.aSenType;
 			req.index1 = (int)pyrominibus_index_t.iSenType;
 			req.data1 = _ReadData;
@@ -426,7 +426,7 @@ namespace RalsaRo
 			}
 			InterfaceRequest req = new InterfaceRequest();
 			req.slave = _SlaveAddress;
-			req.command = 16;	// Write multiple registers
+			req.command = (byte)Interface_Commands.MB_MW;	// Write multiple registers
 			req.address1 = (ushort)pyrominibus_address_t.aSenType;
 			req.index1 = (int)pyrominibus_index_t.iSenType;
 			req.data1 = _ReadData;
@@ -456,7 +456,7 @@ namespace RalsaRo
 			req.slave = _SlaveAddress;
 			// Single-register write with no read-back. The request goes to the current
 			// _SlaveAddress, which this object keeps even after the device's address changes.
-			req.command = 6;	// Write single register
+			req.command = (byte)Interface_Commands.MB_WR;	// Write single register
 			req.data2 = _WriteData;
 			req.index2 = (int)pyrominibus_index_t.iModbusAddr;
 			req.address2 = (ushort)pyrominibus_address_t.aModbusAddr;
