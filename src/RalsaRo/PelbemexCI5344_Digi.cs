@@ -455,15 +455,15 @@ namespace RalsaRo
             Byte[] OffsetBytes = BitConverter.GetBytes(Offset);
 
             // Fixed offsets 12 to 19 match iGain and iOffset in the index table.
-            _CalWriteData[12] = GainBytes[0];
-            _CalWriteData[13] = GainBytes[1];
-            _CalWriteData[14] = GainBytes[2];
-            _CalWriteData[15] = GainBytes[3];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iGain] = GainBytes[0];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iGain + 1] = GainBytes[1];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iGain + 2] = GainBytes[2];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iGain + 3] = GainBytes[3];
            
-            _CalWriteData[16] = OffsetBytes[0];
-            _CalWriteData[17] = OffsetBytes[1];
-            _CalWriteData[18] = OffsetBytes[2];
-            _CalWriteData[19] = OffsetBytes[3];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOffset] = OffsetBytes[0];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOffset + 1] = OffsetBytes[1];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOffset + 2] = OffsetBytes[2];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOffset + 3] = OffsetBytes[3];
 
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
@@ -489,10 +489,10 @@ namespace RalsaRo
         {
             Byte[] bytes = BitConverter.GetBytes((UInt32)NewMode);
 
-            _CalWriteData[40] = bytes[0];
-            _CalWriteData[41] = bytes[1];
-            _CalWriteData[42] = bytes[2];
-            _CalWriteData[43] = bytes[3];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOutputMode] = bytes[0];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOutputMode + 1] = bytes[1];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOutputMode + 2] = bytes[2];
+            _CalWriteData[(int)ci5344_digi_cal_index_t.iOutputMode + 3] = bytes[3];
             
             InterfaceRequest iRequest1      = new InterfaceRequest();
             iRequest1.slave                 = _SlaveAddress;
@@ -833,30 +833,30 @@ namespace RalsaRo
             {
                 // Each register is decoded low byte first. Temperatures are signed tenths, so
                 // bytes 0x18 0xFC give -1000, which is -100.0.
-                data.SenType         = (UInt16)(((Int16)_ReadData[1] << 8) + _ReadData[0]);
-                data.SenFOV          = (UInt16)(((Int16)_ReadData[3] << 8) + _ReadData[2]);
-                data.SerialNo        = (UInt32)(((Int32)_ReadData[7] << 24) + ((Int32)_ReadData[6] << 16) + ((Int32)_ReadData[5] << 8) + _ReadData[4]);
-                data.ModbusAddr      = (UInt16)(((Int16)_ReadData[9] << 8) + _ReadData[8]);
-                data.OutputType      = (UInt16)(((Int16)_ReadData[11] << 8) + _ReadData[10]);
-                data.ReflectedOnOff  = (UInt16)(((Int16)_ReadData[13] << 8) + _ReadData[12]);
-                data.ReflectedTemp   = ((float)(Int16)(((Int16)_ReadData[15] << 8) + _ReadData[14]))/10;
-                data.Emissivity      = ((float)(Int16)(((Int16)_ReadData[17] << 8) + _ReadData[16]))/10000;
-                data.Transmissivity  = ((float)(Int16)(((Int16)_ReadData[19] << 8) + _ReadData[18]))/10000;
-                data.T_Low           = ((float)(Int16)(((Int16)_ReadData[21] << 8) + _ReadData[20]))/10;
-                data.T_High          = ((float)(Int16)(((Int16)_ReadData[23] << 8) + _ReadData[22]))/10;
+                data.SenType         = (UInt16)((_ReadData[(int)ci5344_digi_index_t.iSenType + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iSenType]);
+                data.SenFOV          = (UInt16)((_ReadData[(int)ci5344_digi_index_t.iSenFOV + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iSenFOV]);
+                data.SerialNo        = (UInt32)((_ReadData[(int)ci5344_digi_index_t.iSerialNo + 3] << 24) + (_ReadData[(int)ci5344_digi_index_t.iSerialNo + 2] << 16) + (_ReadData[(int)ci5344_digi_index_t.iSerialNo + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iSerialNo]);
+                data.ModbusAddr      = (UInt16)((_ReadData[(int)ci5344_digi_index_t.iModbusAddr + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iModbusAddr]);
+                data.OutputType      = (UInt16)((_ReadData[(int)ci5344_digi_index_t.iOutputType + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iOutputType]);
+                data.ReflectedOnOff  = (UInt16)((_ReadData[(int)ci5344_digi_index_t.iReflectedOnOff + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iReflectedOnOff]);
+                data.ReflectedTemp   = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iReflectedTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iReflectedTemp]))/10;
+                data.Emissivity      = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iEmissivity + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iEmissivity]))/10000;
+                data.Transmissivity  = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iTransmissivity + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iTransmissivity]))/10000;
+                data.T_Low           = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iT_Low + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iT_Low]))/10;
+                data.T_High          = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iT_High + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iT_High]))/10;
                 // The raw register value is cast straight to ProcessingType. Writes send 0, 1 and
                 // 2 for HoldOff, HoldValley and HoldPeak.
-                data.HoldMode        = (ProcessingType)(((Int16)_ReadData[25] << 8) + _ReadData[24]);
-                data.HoldPeriod      = ((float)(Int16)(((Int16)_ReadData[27] << 8) + _ReadData[26]))/10;
-                data.AveragePeriod   = ((float)(Int16)(((Int16)_ReadData[29] << 8) + _ReadData[28]))/10;
-                data.AverageTemp     = ((float)(Int16)(((Int16)_ReadData[31] << 8) + _ReadData[30]))/10;
-                data.MinTemp         = ((float)(Int16)(((Int16)_ReadData[33] << 8) + _ReadData[32]))/10;
-                data.MaxTemp         = ((float)(Int16)(((Int16)_ReadData[35] << 8) + _ReadData[34]))/10;
-                data.FilteredTemp    = ((float)(Int16)(((Int16)_ReadData[37] << 8) + _ReadData[36]))/10;
-                data.Temperature     = ((float)(Int16)(((Int16)_ReadData[39] << 8) + _ReadData[38]))/10;
-                data.SensorTemp      = ((float)(Int16)(((Int16)_ReadData[41] << 8) + _ReadData[40]))/10;
-                data.CJTemp          = ((float)(Int16)(((Int16)_ReadData[43] << 8) + _ReadData[42]))/10;
-                data.Error           = (UInt16)(((Int16)_ReadData[45] << 8) + _ReadData[44]);
+                data.HoldMode        = (ProcessingType)((_ReadData[(int)ci5344_digi_index_t.iHoldMode + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iHoldMode]);
+                data.HoldPeriod      = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iHoldPeriod + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iHoldPeriod]))/10;
+                data.AveragePeriod   = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iAveragePeriod + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iAveragePeriod]))/10;
+                data.AverageTemp     = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iAverageTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iAverageTemp]))/10;
+                data.MinTemp         = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iMinTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iMinTemp]))/10;
+                data.MaxTemp         = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iMaxTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iMaxTemp]))/10;
+                data.FilteredTemp    = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iFilteredTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iFilteredTemp]))/10;
+                data.Temperature     = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iUnfilteredTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iUnfilteredTemp]))/10;
+                data.SensorTemp      = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iSensorTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iSensorTemp]))/10;
+                data.CJTemp          = ((float)(Int16)((_ReadData[(int)ci5344_digi_index_t.iCJTemp + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iCJTemp]))/10;
+                data.Error           = (UInt16)((_ReadData[(int)ci5344_digi_index_t.iError + 1] << 8) + _ReadData[(int)ci5344_digi_index_t.iError]);
                 data_valid           = true;
             }
             else if (_RequestList.FailCount() >= 10)

@@ -375,10 +375,10 @@ namespace RalsaRo
             data |= ((UInt32)fov) << 24;
             data |= ((UInt32)sentype) << 20;
 
-            this._WriteData[2] = (byte)(data);
-            this._WriteData[3] = (byte)(data >> 8);
-            this._WriteData[4] = (byte)(data >> 16);
-            this._WriteData[5] = (byte)(data >> 24);
+            this._WriteData[(int)extemp_index_t.iSensorid] = (byte)(data);
+            this._WriteData[(int)extemp_index_t.iSensorid + 1] = (byte)(data >> 8);
+            this._WriteData[(int)extemp_index_t.iSensorid + 2] = (byte)(data >> 16);
+            this._WriteData[(int)extemp_index_t.iSensorid + 3] = (byte)(data >> 24);
 
             InterfaceRequest ir = new InterfaceRequest();
             ir.slave = this._SlaveAddress;
@@ -785,7 +785,7 @@ namespace RalsaRo
                 this.data.FilteredTemp = (float)((short)((_ReadData[(int)extemp_index_t.iFilteredTemp + 1] << 8) + _ReadData[(int)extemp_index_t.iFilteredTemp])) / 10;
                 this.data.PCBTemp = (float)((short)((_ReadData[(int)extemp_index_t.iPCBTemp + 1] << 8) + _ReadData[(int)extemp_index_t.iPCBTemp])) / 10;
                 this.data.ReflectedTemp = (float)((short)((_ReadData[(int)extemp_index_t.iReflectedTemp + 1] << 8) + _ReadData[(int)extemp_index_t.iReflectedTemp])) / 10;
-                this.data.T_Low = (float)((short)((_ReadData[31] << 8) + _ReadData[30])) / 10;
+                this.data.T_Low = (float)((short)((_ReadData[(int)extemp_index_t.iT_Low + 1] << 8) + _ReadData[(int)extemp_index_t.iT_Low])) / 10;
                 this.data.T_High = (float)((short)((_ReadData[(int)extemp_index_t.iT_High + 1] << 8) + _ReadData[(int)extemp_index_t.iT_High])) / 10;
                 this.data.AL1SP = (float)((short)((_ReadData[(int)extemp_index_t.iAL1SP + 1] << 8) + _ReadData[(int)extemp_index_t.iAL1SP])) / 10;
                 this.data.AL1HYS = (float)((short)((_ReadData[(int)extemp_index_t.iAL1HYS + 1] << 8) + _ReadData[(int)extemp_index_t.iAL1HYS])) / 10;
@@ -879,21 +879,21 @@ namespace RalsaRo
                 caldata.Threshold = (ushort)((_CalReadData[(int)extemp_cal_index_t.iThreshold + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iThreshold]);
 
                 // L_A and L_O are signed hundredths at bytes 20..23.
-                caldata.L_A = (float)((short)((_CalReadData[21] << 8) + _CalReadData[20])) / 100;
-                caldata.L_O = (float)((short)((_CalReadData[23] << 8) + _CalReadData[22])) / 100;
+                caldata.L_A = (float)((short)((_CalReadData[(int)extemp_cal_index_t.iL_A + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iL_A])) / 100;
+                caldata.L_O = (float)((short)((_CalReadData[(int)extemp_cal_index_t.iL_O + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iL_O])) / 100;
 
-                caldata.V_ATS = (float)((short)((_CalReadData[15] << 8) + _CalReadData[14])) * 0.0001F;
+                caldata.V_ATS = (float)((short)((_CalReadData[(int)extemp_cal_index_t.iV_ATS + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iV_ATS])) * 0.0001F;
 
                 // V_OTS is stored in 24 bits, and byte 19 is overwritten with a sign extension of
                 // byte 18 so the 32-bit sum comes out as a signed value; this changes the buffer
                 // in place.
-                if ((_CalReadData[18] & 0x80) != 0) _CalReadData[19] = 0xff;
-                else _CalReadData[19] = 0;
+                if ((_CalReadData[(int)extemp_cal_index_t.iV_OTS + 2] & 0x80) != 0) _CalReadData[(int)extemp_cal_index_t.iV_OTS + 3] = 0xff;
+                else _CalReadData[(int)extemp_cal_index_t.iV_OTS + 3] = 0;
                 // In hundredths; e.g. bytes 10 27 00 -> 10000 -> 100.0.
-                caldata.V_OTS = ((_CalReadData[19] << 24) + (_CalReadData[18] << 16) + (_CalReadData[17] << 8) + _CalReadData[16]) * 0.01F;
-                this.caldata.DACA_Lo = (ushort)((_CalReadData[1] << 8) + _CalReadData[0]);
-                this.caldata.DACA_Hi = (ushort)((_CalReadData[3] << 8) + _CalReadData[2]);             
-                this.caldata.OutputMode = (mode_t)(_CalReadData[28]);
+                caldata.V_OTS = ((_CalReadData[(int)extemp_cal_index_t.iV_OTS + 3] << 24) + (_CalReadData[(int)extemp_cal_index_t.iV_OTS + 2] << 16) + (_CalReadData[(int)extemp_cal_index_t.iV_OTS + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iV_OTS]) * 0.01F;
+                this.caldata.DACA_Lo = (ushort)((_CalReadData[(int)extemp_cal_index_t.iDACA_Lo + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iDACA_Lo]);
+                this.caldata.DACA_Hi = (ushort)((_CalReadData[(int)extemp_cal_index_t.iDACA_Hi + 1] << 8) + _CalReadData[(int)extemp_cal_index_t.iDACA_Hi]);             
+                this.caldata.OutputMode = (mode_t)(_CalReadData[(int)extemp_cal_index_t.iMode]);
             }
             else if (this._RequestList.FailCount() >= 10)
             {
@@ -920,14 +920,14 @@ namespace RalsaRo
             if (this._RequestList.FailCount() == 0)
             {
                 //--- Process received data ---//
-                this.compdata.COMP_GAIN = (ushort)((_CompReadData[1] << 8) + _CompReadData[0]);
-                this.compdata.COMP_OFFSET = (ushort)((_CompReadData[3] << 8) + _CompReadData[2]);
+                this.compdata.COMP_GAIN = (ushort)((_CompReadData[(int)extemp_comp_index_t.iCOMP_GAIN + 1] << 8) + _CompReadData[(int)extemp_comp_index_t.iCOMP_GAIN]);
+                this.compdata.COMP_OFFSET = (ushort)((_CompReadData[(int)extemp_comp_index_t.iCOMP_OFFSET + 1] << 8) + _CompReadData[(int)extemp_comp_index_t.iCOMP_OFFSET]);
 
                 // The same 24-bit sign extension as V_OTS, applied in place to byte 7 of the comp
                 // buffer.
-                if ((_CompReadData[6] & 0x80) != 0) _CompReadData[7] = 0xff;
-                else _CompReadData[7] = 0;
-                compdata.V_OTS2 = ((_CompReadData[7] << 24) + (_CompReadData[6] << 16) + (_CompReadData[5] << 8) + _CompReadData[4]) * 0.01F;
+                if ((_CompReadData[(int)extemp_comp_index_t.iV_COMP + 2] & 0x80) != 0) _CompReadData[(int)extemp_comp_index_t.iV_COMP + 3] = 0xff;
+                else _CompReadData[(int)extemp_comp_index_t.iV_COMP + 3] = 0;
+                compdata.V_OTS2 = ((_CompReadData[(int)extemp_comp_index_t.iV_COMP + 3] << 24) + (_CompReadData[(int)extemp_comp_index_t.iV_COMP + 2] << 16) + (_CompReadData[(int)extemp_comp_index_t.iV_COMP + 1] << 8) + _CompReadData[(int)extemp_comp_index_t.iV_COMP]) * 0.01F;
             }
             else if (this._RequestList.FailCount() >= 10)
             {

@@ -300,10 +300,10 @@ namespace RalsaRo
         /// </summary>
         public void WriteDCC(ushort DACA_Lo, ushort DACA_Hi)
         {
-            _CalWriteData[0] = (byte)DACA_Lo;
-            _CalWriteData[1] = (byte)(DACA_Lo >> 8);
-            _CalWriteData[2] = (byte)DACA_Hi;
-            _CalWriteData[3] = (byte)(DACA_Hi >> 8);
+            _CalWriteData[(int)pyrobus_cal_index_t.iGain] = (byte)DACA_Lo;
+            _CalWriteData[(int)pyrobus_cal_index_t.iGain + 1] = (byte)(DACA_Lo >> 8);
+            _CalWriteData[(int)pyrobus_cal_index_t.iOffset] = (byte)DACA_Hi;
+            _CalWriteData[(int)pyrobus_cal_index_t.iOffset + 1] = (byte)(DACA_Hi >> 8);
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
@@ -325,10 +325,10 @@ namespace RalsaRo
         /// </summary>
         public void WriteCalibration(float Gain, float Offset)
         {
-            _CalWriteData[0] = (byte)((ushort)(Gain * 10000f));
-            _CalWriteData[1] = (byte)((ushort)(Gain * 10000f) >> 8);
-            _CalWriteData[2] = (byte)((ushort)(short)(Offset * 10000f));
-            _CalWriteData[3] = (byte)((ushort)(short)((Offset) * 10000f) >> 8);
+            _CalWriteData[(int)pyrobus_cal_index_t.iGain] = (byte)((ushort)(Gain * 10000f));
+            _CalWriteData[(int)pyrobus_cal_index_t.iGain + 1] = (byte)((ushort)(Gain * 10000f) >> 8);
+            _CalWriteData[(int)pyrobus_cal_index_t.iOffset] = (byte)((ushort)(short)(Offset * 10000f));
+            _CalWriteData[(int)pyrobus_cal_index_t.iOffset + 1] = (byte)((ushort)(short)((Offset) * 10000f) >> 8);
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
@@ -455,8 +455,8 @@ namespace RalsaRo
         /// </summary>
         protected void WriteModbusAddress(byte ModbusAddress)
         {
-            _WriteData[0] = ModbusAddress;
-            _WriteData[1] = 0;
+            _WriteData[(int)pyrobus_index_t.iModbusAddr] = ModbusAddress;
+            _WriteData[(int)pyrobus_index_t.iModbusAddr + 1] = 0;
 
             var R1 = new InterfaceRequest();
             R1.slave = _SlaveAddress;
@@ -679,26 +679,25 @@ namespace RalsaRo
             //got enough data to copy
             if (_RequestList.FailCount() == 0)
             {
-                data.ModbusAddr = _ReadData[0];
+                data.ModbusAddr = _ReadData[(int)pyrobus_index_t.iModbusAddr];
                 // Byte 4 holds the sensor type in its high nibble and serial bits 16–19 in its low
                 // nibble. Bytes 3 and 2 hold the rest of the serial.
-                data.SenType = (byte)(_ReadData[4] >> 4);
-                data.SerialNo = (uint)(((UInt32)(_ReadData[4] & 0x0F) << 16) + ((UInt32)(_ReadData[3]) << 8) + _ReadData[2]);
-                data.SenFOV = _ReadData[5];
+                data.SenType = (byte)(_ReadData[(int)pyrobus_index_t.iSensorid + 2] >> 4);
+                data.SerialNo = (uint)(((UInt32)(_ReadData[(int)pyrobus_index_t.iSensorid + 2] & 0x0F) << 16) + ((UInt32)(_ReadData[(int)pyrobus_index_t.iSensorid + 1]) << 8) + _ReadData[(int)pyrobus_index_t.iSensorid]);
+                data.SenFOV = _ReadData[(int)pyrobus_index_t.iSensorid + 3];
                 // Temperatures are signed tenths of a degree, low byte first. Example: bytes 0x38,
                 // 0xFF give -200, which is -20.0.
-                data.Temperature = (float)((Int16)((_ReadData[7] << 8) + _ReadData[6])) / 10;
-                data.SensorTemp = (float)((Int16)((_ReadData[9] << 8) + _ReadData[8])) / 10;
-                data.MaxTemp = (float)((Int16)((_ReadData[11] << 8) + _ReadData[10])) / 10;
-                data.MinTemp = (float)((Int16)((_ReadData[13] << 8) + _ReadData[12])) / 10;
-                data.AverageTemp = (float)((Int16)((_ReadData[15] << 8) + _ReadData[14])) / 10;
-                data.FilteredTemp = (float)((Int16)((_ReadData[17] << 8) + _ReadData[16])) / 10;
-                data.ReflectedTemp = (float)((Int16)((_ReadData[19] << 8) + _ReadData[18])) / 10;
-                data.SystemStatus = (UInt16)((_ReadData[21] << 8) + _ReadData[20]);
-                // Registers hold counts of 1/20. Integer division drops the fraction, so 30 counts
-                // reads as 1.
-                data.AveragePeriod = (float)((_ReadData[23] << 8) + _ReadData[22]) / 20;
-                data.HoldPeriod = (float)((_ReadData[25] << 8) + _ReadData[24]) / 20;
+                data.Temperature = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iTemperature + 1] << 8) + _ReadData[(int)pyrobus_index_t.iTemperature])) / 10;
+                data.SensorTemp = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iSensorTemp + 1] << 8) + _ReadData[(int)pyrobus_index_t.iSensorTemp])) / 10;
+                data.MaxTemp = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iMaxTemp + 1] << 8) + _ReadData[(int)pyrobus_index_t.iMaxTemp])) / 10;
+                data.MinTemp = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iMinTemp + 1] << 8) + _ReadData[(int)pyrobus_index_t.iMinTemp])) / 10;
+                data.AverageTemp = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iAverageTemp + 1] << 8) + _ReadData[(int)pyrobus_index_t.iAverageTemp])) / 10;
+                data.FilteredTemp = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iFilteredTemp + 1] << 8) + _ReadData[(int)pyrobus_index_t.iFilteredTemp])) / 10;
+                data.ReflectedTemp = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iReflectedTemp + 1] << 8) + _ReadData[(int)pyrobus_index_t.iReflectedTemp])) / 10;
+                data.SystemStatus = (UInt16)((_ReadData[(int)pyrobus_index_t.iSystemStatus + 1] << 8) + _ReadData[(int)pyrobus_index_t.iSystemStatus]);
+                // Registers hold counts of 1/20, so 30 counts reads as 1.5.
+                data.AveragePeriod = (float)((_ReadData[(int)pyrobus_index_t.iAveragePeriod + 1] << 8) + _ReadData[(int)pyrobus_index_t.iAveragePeriod]) / 20;
+                data.HoldPeriod = (float)((_ReadData[(int)pyrobus_index_t.iHoldPeriod + 1] << 8) + _ReadData[(int)pyrobus_index_t.iHoldPeriod]) / 20;
 
 
                 // Bit 2 clear means hold is off. Otherwise bit 3 picks peak (set) or valley
@@ -726,16 +725,16 @@ namespace RalsaRo
                 }
 
                 // Signed ten-thousandths. Example: 9500 gives 0.95.
-                data.Emissivity = (float)((Int16)((_ReadData[27] << 8) + _ReadData[26])) / 10000f;
+                data.Emissivity = (float)((Int16)((_ReadData[(int)pyrobus_index_t.iEmissivity + 1] << 8) + _ReadData[(int)pyrobus_index_t.iEmissivity])) / 10000f;
                 data_valid = true;
             }
             //assume sensor disconnected
             else if (_RequestList.FailCount() >= 10)
             {
-                data.ModbusAddr = _ReadData[0];
-                data.SenType = (byte)(_ReadData[4] >> 4);
-                data.SerialNo = (uint)(((UInt32)(_ReadData[4] & 0x0F) << 16) + ((UInt32)(_ReadData[3]) << 8) + _ReadData[2]);
-                data.SenFOV = _ReadData[5];
+                data.ModbusAddr = _ReadData[(int)pyrobus_index_t.iModbusAddr];
+                data.SenType = (byte)(_ReadData[(int)pyrobus_index_t.iSensorid + 2] >> 4);
+                data.SerialNo = (uint)(((UInt32)(_ReadData[(int)pyrobus_index_t.iSensorid + 2] & 0x0F) << 16) + ((UInt32)(_ReadData[(int)pyrobus_index_t.iSensorid + 1]) << 8) + _ReadData[(int)pyrobus_index_t.iSensorid]);
+                data.SenFOV = _ReadData[(int)pyrobus_index_t.iSensorid + 3];
                 data.Temperature = null;
                 data.SensorTemp = null;
                 data.MaxTemp = null;

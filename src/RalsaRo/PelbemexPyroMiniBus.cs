@@ -284,14 +284,14 @@ namespace RalsaRo
 		{
 			// Layout matches the register map: type in register 0, FOV in register 1, serial
 			// number in registers 2 and 3, low word first.
-			_WriteData[0] = sentype;
-			_WriteData[1] = 0;
-			_WriteData[2] = fov;
-			_WriteData[3] = 0;
-			_WriteData[4] = (byte)(serialno & 0xFF);
-			_WriteData[5] = (byte)((serialno >> 8) & 0xFF);
-			_WriteData[6] = (byte)((serialno >> 16) & 0xFF);
-			_WriteData[7] = (byte)((serialno >> 24) & 0xFF);
+			_WriteData[(int)pyrominibus_index_t.iSenType] = sentype;
+			_WriteData[(int)pyrominibus_index_t.iSenType + 1] = 0;
+			_WriteData[(int)pyrominibus_index_t.iSenFOV] = fov;
+			_WriteData[(int)pyrominibus_index_t.iSenFOV + 1] = 0;
+			_WriteData[(int)pyrominibus_index_t.iSerialNo] = (byte)(serialno & 0xFF);
+			_WriteData[(int)pyrominibus_index_t.iSerialNo + 1] = (byte)((serialno >> 8) & 0xFF);
+			_WriteData[(int)pyrominibus_index_t.iSerialNo + 2] = (byte)((serialno >> 16) & 0xFF);
+			_WriteData[(int)pyrominibus_index_t.iSerialNo + 3] = (byte)((serialno >> 24) & 0xFF);
 
 
 			InterfaceRequest req = new InterfaceRequest();
