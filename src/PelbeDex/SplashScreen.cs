@@ -8,8 +8,8 @@ namespace PelbeDex
 {
     public partial class SplashScreen : Form
     {
-        private ConnectionList sensor_list;
-        UpdateableUserControl sensor_panel;
+        private ConnectionList connection_list;
+        UpdateableUserControl splash_panel;
 
 
         UpdateableUserControl[] sensor_panels;
@@ -30,7 +30,7 @@ namespace PelbeDex
 
             modbus_stats_form = new ModbusStats();
 
-            sensor_list = new ConnectionList();
+            connection_list = new ConnectionList();
 
             int bar = 0;
 
@@ -40,14 +40,11 @@ namespace PelbeDex
             // The client area fits one 640x480 panel below the menu offset.
             this.ClientSize = new System.Drawing.Size(640, 480 + bar);
 
-            int w = this.Size.Width;
-            int h = this.Size.Height;
-
             // The splash panel's Click delegate runs the same autodetect handler as the Connection
             // > add menu item.
-            sensor_panel = new Panel_Splash(new Click(autodetectDeviceToolStripMenuItem_Click));
-            sensor_panel.Location = new System.Drawing.Point(0, bar);
-            this.Controls.Add(sensor_panel);
+            splash_panel = new Panel_Splash(new Click(autodetectDeviceToolStripMenuItem_Click));
+            splash_panel.Location = new System.Drawing.Point(0, bar);
+            this.Controls.Add(splash_panel);
 
             message = new MessagePending();
         }
@@ -64,11 +61,11 @@ namespace PelbeDex
             modbus_stats_form.SetPortList(updated_port_list);
 
             /* Remove message screen */
-            if (sensor_panel != null)
+            if (splash_panel != null)
             {
                 // The splash panel is removed on the first add, so later adds find it null.
-                this.Controls.Remove(sensor_panel);
-                sensor_panel = null;
+                this.Controls.Remove(splash_panel);
+                splash_panel = null;
             }
 
             /* Resize Panel List */
@@ -235,8 +232,8 @@ namespace PelbeDex
             // A null sender suppresses the "No Devices Found" box when nothing is found.
             if (port_info != null && port_info.Length > 0)
             {
-                if (sensor_list == null) sensor_list = new ConnectionList();
-                sensor_list.ShowForm(new AddSensorDelegate(AddSensorPanel),port_info, ref port_list);
+                if (connection_list == null) connection_list = new ConnectionList();
+                connection_list.ShowForm(new AddSensorDelegate(AddSensorPanel),port_info, ref port_list);
 
 
             }
@@ -354,10 +351,7 @@ namespace PelbeDex
 
             string[] ports = System.IO.Ports.SerialPort.GetPortNames();
 
-            int z = 0;
-
-            foreach (string p in ports)
-                z++;
+            int z = ports.Length;
 
             // Sized for the case where every serial port is added, then trimmed to y at the end.
             Array.Resize(ref port_info, (int)ftdiDeviceCount + z);

@@ -204,7 +204,7 @@ namespace RalsaRo
             this._ReadData = null;
             this._WriteData = null;
             this._CalReadData = null;
-            this._CalReadData = null;
+            this._CalWriteData = null;
         }
 
         public byte[] GetReadDataAddress()

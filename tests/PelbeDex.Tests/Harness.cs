@@ -226,7 +226,7 @@ namespace PelbeDex.Tests
             splash.Show();
             var add = (AddSensorDelegate)Delegate.CreateDelegate(typeof(AddSensorDelegate), splash,
                 typeof(SplashScreen).GetMethod("AddSensorPanel", Any));
-            var connections = Field<ConnectionList>(splash, "sensor_list");
+            var connections = Field<ConnectionList>(splash, "connection_list");
             var ports = Field<ConnectedPort[]>(splash, "port_list");
             connections.ShowForm(add, new[] { new PortInfo(adapter, port, ports) }, ref ports);
             Field<ListView>(connections, "listView1").Items[0].Selected = true;

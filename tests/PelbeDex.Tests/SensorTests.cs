@@ -63,7 +63,7 @@ namespace PelbeDex.Tests
                 using (var splash = new SplashScreen())
                 {
                     Ui.Click(splash, "autodetectDeviceToolStripMenuItem_Click");
-                    var list = Ui.Field<ListView>(Ui.Field<ConnectionList>(splash, "sensor_list"), "listView1");
+                    var list = Ui.Field<ListView>(Ui.Field<ConnectionList>(splash, "connection_list"), "listView1");
                     var texts = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
                     Assert.Equal(new[] { "/tmp/a\n" + OEM.ExTemp, "/tmp/b\n" + OEM.PyroMiniUSB }, texts.Take(2));
                     Assert.Contains("/dev/ttyUSB0", texts);
