@@ -98,9 +98,9 @@ namespace PelbeDex
                 int pl = _port_list.Length - 1;
                 // ExTemp link settings are 1200 baud, odd parity, 8 data bits and one stop bit.
                 // The device is then addressed as 125.
-                Modbus modbus2 = new Modbus(_port_info[index].comport, 1200, Parity.Odd, StopBits.One, 8, true);
-                InterfaceRequestList request_list = new InterfaceRequestList(modbus2);
-                _port_list[pl] = new ConnectedPort(_port_info[index].description, _port_info[index].comport, modbus2, request_list, false);
+                Modbus modbus = new Modbus(_port_info[index].comport, 1200, Parity.Odd, StopBits.One, 8, true);
+                InterfaceRequestList request_list = new InterfaceRequestList(modbus);
+                _port_list[pl] = new ConnectedPort(_port_info[index].description, _port_info[index].comport, modbus, request_list, false);
                 ConnectedDevice device = new ConnectedDevice(OEM_Info.OEM.ExTemp, new PelbemexExTemp(125, request_list), 125);
                 _port_list[pl].AddDevice(device);
                 // The device and the grown port array are handed back on the form's UI thread
@@ -115,9 +115,9 @@ namespace PelbeDex
                 int pl = _port_list.Length - 1;
                 // PyroMiniUSB link settings are 9600 baud, no parity, 8 data bits and one stop
                 // bit. The device is addressed as 255.
-                Modbus modbus2 = new Modbus(_port_info[index].comport, 9600, Parity.None, StopBits.One, 8, false);
-                InterfaceRequestList request_list = new InterfaceRequestList(modbus2);
-                _port_list[pl] = new ConnectedPort(_port_info[index].description, _port_info[index].comport, modbus2, request_list, false);
+                Modbus modbus = new Modbus(_port_info[index].comport, 9600, Parity.None, StopBits.One, 8, false);
+                InterfaceRequestList request_list = new InterfaceRequestList(modbus);
+                _port_list[pl] = new ConnectedPort(_port_info[index].description, _port_info[index].comport, modbus, request_list, false);
                 ConnectedDevice device = new ConnectedDevice(OEM_Info.OEM.PyroMiniUSB, new PelbemexPyroMiniBus(255, request_list), 255);
                 _port_list[pl].AddDevice(device);
                 Invoke(_add_sensor, new Object[] { device, _port_list });

@@ -24,7 +24,7 @@ namespace PelbeDex
             return false;
         }
 
-        public Panel_Graph(ChangePageDelegate ChangePage, Series data1, Series data2, Units units, DataLogging Logger)
+        public Panel_Graph(ChangePageDelegate ChangePage, Series unfiltered, Series filtered, Units units, DataLogging Logger)
         {
             InitializeComponent();
 
@@ -32,17 +32,17 @@ namespace PelbeDex
             _units = units;
             _logger = Logger;
 
-            UpdateGraph(data1, data2);
+            UpdateGraph(unfiltered, filtered);
             UpdateData();
         }
 
         /// <summary>
         /// Redraws the chart from the sensor panel's series, converted to the display unit.
         /// </summary>
-        public void UpdateGraph(Series data1, Series data2)
+        public void UpdateGraph(Series unfiltered, Series filtered)
         {
-            Copy(data1, chart1.Series[0]);
-            Copy(data2, chart1.Series[1]);
+            Copy(unfiltered, chart1.Series[0]);
+            Copy(filtered, chart1.Series[1]);
             label1.Text = _units.UnitString();
             chart1.Invalidate();
         }

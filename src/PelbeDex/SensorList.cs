@@ -115,10 +115,10 @@ namespace PelbeDex
                 int port_index = _port_list.Length - 1;
 
                 // 9600 baud, no parity, one stop bit, 8 data bits.
-                RalsaRo.Modbus cm = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
-                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(cm);
+                RalsaRo.Modbus modbus = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
+                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(modbus);
 
-                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
+                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, modbus, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
                 device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.PyroBus, new RalsaRo.PelbemexPyroBus((byte)targetaddr, RequestList), targetaddr);
@@ -139,10 +139,10 @@ namespace PelbeDex
                     Array.Resize(ref _port_list, _port_list.Length + 1);
                 int port_index = _port_list.Length - 1;
 
-                RalsaRo.Modbus cm = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
-                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(cm);
+                RalsaRo.Modbus modbus = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
+                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(modbus);
 
-                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
+                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, modbus, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
                 device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.PyroMini, new RalsaRo.PelbemexPyroMini((byte)targetaddr, RequestList), targetaddr);
@@ -161,10 +161,10 @@ namespace PelbeDex
                     Array.Resize(ref _port_list, _port_list.Length + 1);
                 int port_index = _port_list.Length - 1;
 
-                RalsaRo.Modbus cm = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
-                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(cm);
+                RalsaRo.Modbus modbus = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
+                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(modbus);
 
-                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
+                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, modbus, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
                 device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.PyroMiniBus, new RalsaRo.PelbemexPyroMiniBus((byte)targetaddr, RequestList), targetaddr);
@@ -184,10 +184,10 @@ namespace PelbeDex
                 int port_index = _port_list.Length - 1;
 
                 // This model runs at 19200 baud. The others run at 9600.
-                RalsaRo.Modbus cm = new RalsaRo.Modbus(_port_info.comport, 19200, Parity.None, StopBits.One, 8, false);
-                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(cm);
+                RalsaRo.Modbus modbus = new RalsaRo.Modbus(_port_info.comport, 19200, Parity.None, StopBits.One, 8, false);
+                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(modbus);
 
-                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
+                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, modbus, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
                 device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.CI5344_Digi, new RalsaRo.PelbemexCI5344_Digi((byte)targetaddr, RequestList), targetaddr);
@@ -206,10 +206,10 @@ namespace PelbeDex
                     Array.Resize(ref _port_list, _port_list.Length + 1);
                 int port_index = _port_list.Length - 1;
 
-                RalsaRo.Modbus cm = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
-                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(cm);
+                RalsaRo.Modbus modbus = new RalsaRo.Modbus(_port_info.comport, 9600, Parity.None, StopBits.One, 8, false);
+                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(modbus);
 
-                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
+                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, modbus, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
                 device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.FibreMini, new RalsaRo.PelbemexFibreMini((byte)targetaddr, RequestList), targetaddr);
@@ -230,10 +230,10 @@ namespace PelbeDex
 
                 // ExTemp uses 1200 baud, odd parity and a true final flag. The address is fixed at
                 // 125, and the typed address is ignored.
-                RalsaRo.Modbus cm = new RalsaRo.Modbus(_port_info.comport, 1200, Parity.Odd, StopBits.One, 8, true);
-                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(cm);
+                RalsaRo.Modbus modbus = new RalsaRo.Modbus(_port_info.comport, 1200, Parity.Odd, StopBits.One, 8, true);
+                RalsaRo.InterfaceRequestList RequestList = new RalsaRo.InterfaceRequestList(modbus);
 
-                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, cm, RequestList, true);
+                _port_list[port_index] = new RalsaRo.ConnectedPort(_port_info.description, _port_info.comport, modbus, RequestList, true);
 
                 RalsaRo.ConnectedDevice device;
                 device = new RalsaRo.ConnectedDevice(OEM_Info.OEM.ExTemp, new RalsaRo.PelbemexExTemp(125, RequestList), 125);

@@ -17,11 +17,11 @@ namespace PelbeDex
         /// One point per second for 24 hours: 60 * 60 * 24 = 86400 points per series.
         /// </summary>
         private const int MaxGraphPointCount = 60 * 60 * 24;
-        protected LockControl Unlocked;
+        protected LockControl lockControl;
         protected Units units;
         private UpdateableUserControl Page;
-        private System.Windows.Forms.DataVisualization.Charting.Series data1;
-        private System.Windows.Forms.DataVisualization.Charting.Series data2;
+        private System.Windows.Forms.DataVisualization.Charting.Series unfiltered_series;
+        private System.Windows.Forms.DataVisualization.Charting.Series filtered_series;
         protected DataLogging logger;
         public GenericModbusDevice _device;
         protected PageListItem[] PageList;
@@ -63,7 +63,7 @@ namespace PelbeDex
             InitializeComponent();
             // A page that ChangePage takes off the panel is disposed, with its handles and timers.
             ControlRemoved += (sender, e) => e.Control.Dispose();
-            Unlocked = new LockControl();
+            lockControl = new LockControl();
             // Starts at -1 so that the first push in ChangePage stores the opening page at index
             // 0.
             PageIndex = -1;
@@ -73,8 +73,8 @@ namespace PelbeDex
 
             // The series and logger are created once here and passed to each page, so samples and
             // logged data survive page changes.
-            data1 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            data2 = new System.Windows.Forms.DataVisualization.Charting.Series();
+            unfiltered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
+            filtered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
             units = new Units();
             logger = new DataLogging();
             logger.SetTitle(OEM_Info.OEM.ProgramName + " Sampled Data");
@@ -126,7 +126,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Temperature(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Temperature(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -151,7 +151,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Graph(ChangePage, data1, data2, units, logger);
+                Page = new Panel_Graph(ChangePage, unfiltered_series, filtered_series, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -167,7 +167,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Detailed(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Detailed(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -183,7 +183,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Unlock(ChangePage, Unlocked);
+                Page = new Panel_Unlock(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -191,7 +191,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Password(ChangePage, Unlocked);
+                Page = new Panel_Password(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -272,23 +272,23 @@ namespace PelbeDex
 
             // Both series get one point per tick with the same X value, so they stay the same
             // length.
-            data1.Points.AddXY(now, d.data.Temperature);
-            data2.Points.AddXY(now, d.data.FilteredTemp);
+            unfiltered_series.Points.AddXY(now, d.data.Temperature);
+            filtered_series.Points.AddXY(now, d.data.FilteredTemp);
 
             pointcount++;
             // Once the day's worth is reached, the oldest point is dropped from both series each
             // tick. pointcount is held at the cap, so it never keeps growing.
             if (pointcount > MaxGraphPointCount)
             {
-                data1.Points.RemoveAt(0);
-                data2.Points.RemoveAt(0);
+                unfiltered_series.Points.RemoveAt(0);
+                filtered_series.Points.RemoveAt(0);
                 pointcount = MaxGraphPointCount;
             }
             // The graph is only redrawn while the graph page is the one shown; samples are still
             // collected otherwise.
             if (Page.IsType("Panel_Graph"))
             {
-                (Page as Panel_Graph).UpdateGraph(data1, data2);
+                (Page as Panel_Graph).UpdateGraph(unfiltered_series, filtered_series);
             }
 
         }

@@ -16,7 +16,7 @@ namespace PelbeDex
         private const int MaxGraphPointCount = 86400;
         
         // Add pages to this list and to the "void ChangePage(PageListItem newpage)".
-        protected LockControl Unlocked;
+        protected LockControl lockControl;
         /// <summary>
         /// A single Units instance is shared by the pages and the logger, so a Celsius/Fahrenheit
         /// toggle applies everywhere.
@@ -25,8 +25,8 @@ namespace PelbeDex
         protected DCC_Calibration_Parameters DCC_calparams;
 
         private UpdateableUserControl Page;
-        private Series data1;
-        private Series data2;
+        private Series unfiltered_series;
+        private Series filtered_series;
         protected DataLogging logger;
         public GenericModbusDevice _device;
         protected PageListItem[] PageList;
@@ -46,15 +46,15 @@ namespace PelbeDex
             InitializeComponent();
             // A page that ChangePage takes off the panel is disposed, with its handles and timers.
             ControlRemoved += (sender, e) => e.Control.Dispose();
-            Unlocked = new LockControl();
+            lockControl = new LockControl();
             // -1 marks an empty history; the first ChangePage call pushes to index 0.
             PageIndex = -1;
             // The page history stack holds at most 10 entries; PageIndex is its top.
             PageList = new PageListItem[10];
             _device = device;
 
-            this.data1 = new Series();
-            this.data2 = new Series();
+            this.unfiltered_series = new Series();
+            this.filtered_series = new Series();
             units = new Units();
             logger = new DataLogging();
 
@@ -95,7 +95,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     this.Controls.Remove(Page);
-                Page = new Panel_Temperature(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Temperature(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
             }
@@ -127,7 +127,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     this.Controls.Remove(Page);
-                Page = new Panel_Graph(ChangePage, data1, data2, units, logger);
+                Page = new Panel_Graph(ChangePage, unfiltered_series, filtered_series, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
             }
@@ -152,7 +152,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     this.Controls.Remove(Page);
-                Page = new Panel_Detailed(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Detailed(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
             }
@@ -168,7 +168,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     this.Controls.Remove(Page);
-                Page = new Panel_Unlock(ChangePage, Unlocked);
+                Page = new Panel_Unlock(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
             }
@@ -176,7 +176,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     this.Controls.Remove(Page);
-                Page = new Panel_Password(ChangePage, Unlocked);
+                Page = new Panel_Password(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
             }
@@ -255,23 +255,23 @@ namespace PelbeDex
             // Truncates the time to a whole second, e.g. 12:00:05.734 becomes 12:00:05.000.
             DateTime t = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
-            data1.Points.AddXY(t, device.data.Temperature);
-            data2.Points.AddXY(t, device.data.FilteredTemp);
+            unfiltered_series.Points.AddXY(t, device.data.Temperature);
+            filtered_series.Points.AddXY(t, device.data.FilteredTemp);
 
             pointcount++;
             // After a day of samples, each new point evicts the oldest one. pointcount is clamped
             // so it stops growing.
             if (pointcount > MaxGraphPointCount)
             {
-                data1.Points.RemoveAt(0);
-                data2.Points.RemoveAt(0);
+                unfiltered_series.Points.RemoveAt(0);
+                filtered_series.Points.RemoveAt(0);
                 pointcount = MaxGraphPointCount;
             }
             
             // Only the graph page receives live series updates; other pages refresh through
             // UpdateData.
             if (Page.IsType("Panel_Graph"))
-                ((Panel_Graph)Page).UpdateGraph(data1, data2);
+                ((Panel_Graph)Page).UpdateGraph(unfiltered_series, filtered_series);
         }
 
 

@@ -54,7 +54,7 @@ namespace PelbeDex
             InitializeComponent();
             // A page that ChangePage takes off the panel is disposed, with its handles and timers.
             ControlRemoved += (sender, e) => e.Control.Dispose();
-            Unlocked = new LockControl();
+            lockControl = new LockControl();
             // Starts at -1 so that the first push in ChangePage stores the opening page at index
             // 0.
             PageIndex = -1;
@@ -64,8 +64,8 @@ namespace PelbeDex
 
             // Created once and handed to every page, so graph samples and the logger outlive page
             // changes.
-            data1 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            data2 = new System.Windows.Forms.DataVisualization.Charting.Series();
+            unfiltered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
+            filtered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
             units = new Units();
             logger = new DataLogging();
             logger.SetTitle(OEM_Info.OEM.ProgramName + " Sampled Data");
@@ -78,11 +78,11 @@ namespace PelbeDex
             ChangePage(PageListItem.P_Temperature);
 
         }
-        protected LockControl Unlocked;
+        protected LockControl lockControl;
         protected Units units;
         private UpdateableUserControl Page;
-        private System.Windows.Forms.DataVisualization.Charting.Series data1;
-        private System.Windows.Forms.DataVisualization.Charting.Series data2;
+        private System.Windows.Forms.DataVisualization.Charting.Series unfiltered_series;
+        private System.Windows.Forms.DataVisualization.Charting.Series filtered_series;
         protected DataLogging logger;
         public GenericModbusDevice _device;
         protected PageListItem[] PageList;
@@ -123,7 +123,7 @@ namespace PelbeDex
             if (PageList[PageIndex] == PageListItem.P_Temperature)
             {
                 if (Page != null) { Controls.Remove(Page); }
-                Page = new Panel_Temperature(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Temperature(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -148,7 +148,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Graph(ChangePage, data1, data2, units, logger);
+                Page = new Panel_Graph(ChangePage, unfiltered_series, filtered_series, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -164,7 +164,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Detailed(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Detailed(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -180,7 +180,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Unlock(ChangePage, Unlocked);
+                Page = new Panel_Unlock(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -188,7 +188,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                 { Controls.Remove(Page); }
-                Page = new Panel_Password(ChangePage, Unlocked);
+                Page = new Panel_Password(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -258,22 +258,22 @@ namespace PelbeDex
             // 09:30:17.000.
             DateTime now = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
-            data1.Points.AddXY(now, d.data.Temperature);
-            data2.Points.AddXY(now, d.data.FilteredTemp);
+            unfiltered_series.Points.AddXY(now, d.data.Temperature);
+            filtered_series.Points.AddXY(now, d.data.FilteredTemp);
 
             pointcount++;
             // After a full day of points, each tick drops the oldest point from both series. The
             // counter is held at the cap.
             if (pointcount > MaxGraphPointCount)
             {
-                data1.Points.RemoveAt(0);
-                data2.Points.RemoveAt(0);
+                unfiltered_series.Points.RemoveAt(0);
+                filtered_series.Points.RemoveAt(0);
                 pointcount = MaxGraphPointCount;
             }
             // Redraws only when the graph page is shown; sampling continues either way.
             if (Page.IsType("Panel_Graph"))
             {
-                (Page as Panel_Graph).UpdateGraph(data1, data2);
+                (Page as Panel_Graph).UpdateGraph(unfiltered_series, filtered_series);
             }
 
         }

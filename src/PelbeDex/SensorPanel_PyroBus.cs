@@ -18,13 +18,13 @@ namespace PelbeDex
         /// </summary>
         private const int MaxGraphPointCount = 86400;
 
-        protected LockControl Unlocked;
+        protected LockControl lockControl;
         protected Units units;
 
         private UpdateableUserControl Page;
 
-        private System.Windows.Forms.DataVisualization.Charting.Series data1;
-        private System.Windows.Forms.DataVisualization.Charting.Series data2;
+        private System.Windows.Forms.DataVisualization.Charting.Series unfiltered_series;
+        private System.Windows.Forms.DataVisualization.Charting.Series filtered_series;
 
         protected DataLogging logger;
 
@@ -62,7 +62,7 @@ namespace PelbeDex
 
             // Each panel has its own lock state, so unlocking here does not unlock other sensor
             // panels.
-            Unlocked = new LockControl();
+            lockControl = new LockControl();
             // Starts at -1 so the first ChangePage pushes the start page into slot 0.
             PageIndex = -1;
             PageList = new PageListItem[10];
@@ -70,8 +70,8 @@ namespace PelbeDex
             // Save the device interface.
             _device = device;
 
-            data1 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            data2 = new System.Windows.Forms.DataVisualization.Charting.Series();
+            unfiltered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
+            filtered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
 
             units = new Units() ;
             logger = new DataLogging();
@@ -122,7 +122,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     Controls.Remove(Page);
-                Page = new Panel_Temperature(_device, new ChangePageDelegate(ChangePage), Unlocked, units, logger);
+                Page = new Panel_Temperature(_device, new ChangePageDelegate(ChangePage), lockControl, units, logger);
 
                 Page.Location = new Point(0, 0);
                 Controls.Add(Page);
@@ -149,7 +149,7 @@ namespace PelbeDex
                     Controls.Remove(Page);
                 // The graph gets the series owned by this panel, so the day's history survives
                 // leaving and reopening the graph page.
-                Page = new Panel_Graph(new ChangePageDelegate(ChangePage), data1, data2, units, logger);
+                Page = new Panel_Graph(new ChangePageDelegate(ChangePage), unfiltered_series, filtered_series, units, logger);
                 Page.Location = new Point(0, 0);
                 Controls.Add(Page);
             }
@@ -165,7 +165,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     Controls.Remove(Page);
-                Page = new Panel_Detailed(_device, new ChangePageDelegate(ChangePage), Unlocked, units, logger);
+                Page = new Panel_Detailed(_device, new ChangePageDelegate(ChangePage), lockControl, units, logger);
                 Page.Location = new Point(0, 0);
                 Controls.Add(Page);
             }
@@ -181,7 +181,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     Controls.Remove(Page);
-                Page = new Panel_Unlock(new ChangePageDelegate(ChangePage), Unlocked);
+                Page = new Panel_Unlock(new ChangePageDelegate(ChangePage), lockControl);
                 Page.Location = new Point(0, 0);
                 Controls.Add(Page);
             }
@@ -189,7 +189,7 @@ namespace PelbeDex
             {
                 if (Page != null)
                     Controls.Remove(Page);
-                Page = new Panel_Password(new ChangePageDelegate(ChangePage), Unlocked);
+                Page = new Panel_Password(new ChangePageDelegate(ChangePage), lockControl);
                 Page.Location = new Point(0, 0);
                 Controls.Add(Page);
             }
@@ -250,8 +250,8 @@ namespace PelbeDex
             // Adjust to a whole second, or the graph legend abbreviates hh:mm:ss
             time = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
 
-            data1.Points.AddXY(time, sensor.data.Temperature);
-            data2.Points.AddXY(time, sensor.data.FilteredTemp);
+            unfiltered_series.Points.AddXY(time, sensor.data.Temperature);
+            filtered_series.Points.AddXY(time, sensor.data.FilteredTemp);
 
             // Keep the data set to a limited number of points.
             pointcount++;
@@ -260,14 +260,14 @@ namespace PelbeDex
             // one. The clamp keeps the counter from growing.
             if (pointcount > MaxGraphPointCount)
             {
-                data1.Points.RemoveAt(0);
-                data2.Points.RemoveAt(0);
+                unfiltered_series.Points.RemoveAt(0);
+                filtered_series.Points.RemoveAt(0);
                 pointcount = MaxGraphPointCount;
             }
 
             // Only the graph page is handed the new points. The other pages ignore the samples.
             if (Page.IsType("Panel_Graph"))
-                (Page as Panel_Graph).UpdateGraph(data1, data2);
+                (Page as Panel_Graph).UpdateGraph(unfiltered_series, filtered_series);
         }
 
         protected override void Dispose(bool disposing)

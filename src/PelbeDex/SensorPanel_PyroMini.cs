@@ -24,7 +24,7 @@ namespace PelbeDex
 
     public partial class SensorPanel_PyroMini : MiddleClass
     {
-        protected LockControl Unlocked;
+        protected LockControl lockControl;
         protected Units units;
         protected DCC_Calibration_Parameters DCC_calparams;
         UpdateableUserControl Page = null;
@@ -33,8 +33,8 @@ namespace PelbeDex
         /// The timer ticks every 1000 ms, so 86400 points hold 24 hours at one point per second.
         /// </summary>
         const int MaxGraphPointCount = 86400;
-        System.Windows.Forms.DataVisualization.Charting.Series data1;
-        System.Windows.Forms.DataVisualization.Charting.Series data2;
+        System.Windows.Forms.DataVisualization.Charting.Series unfiltered_series;
+        System.Windows.Forms.DataVisualization.Charting.Series filtered_series;
         protected DataLogging logger;
         public GenericModbusDevice _device;
         /// <summary>
@@ -57,12 +57,12 @@ namespace PelbeDex
             InitializeComponent();
             // A page that ChangePage takes off the panel is disposed, with its handles and timers.
             ControlRemoved += (sender, e) => e.Control.Dispose();
-            Unlocked = new LockControl();
+            lockControl = new LockControl();
             PageIndex = -1;
             PageList = new PageListItem[10];
             _device = device;
-            data1 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            data2 = new System.Windows.Forms.DataVisualization.Charting.Series();
+            unfiltered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
+            filtered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
             units = new Units();
             logger = new DataLogging();
             logger.SetTitle(OEM_Info.OEM.ProgramName + " Sampled Data");
@@ -102,7 +102,7 @@ namespace PelbeDex
             // page instead of restoring its previous state.
             if (PageList[PageIndex] == PageListItem.P_Temperature) {
                 if (Page != null) this.Controls.Remove(Page);
-                Page = new Panel_Temperature(_device, new ChangePageDelegate(ChangePage), Unlocked, units, logger);
+                Page = new Panel_Temperature(_device, new ChangePageDelegate(ChangePage), lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -123,7 +123,7 @@ namespace PelbeDex
                 if (Page != null) this.Controls.Remove(Page);
                 // The graph gets the series owned by this control, so plotted history survives
                 // leaving and reopening the graph page.
-                Page = new Panel_Graph(new ChangePageDelegate(ChangePage), data1, data2, units, logger);
+                Page = new Panel_Graph(new ChangePageDelegate(ChangePage), unfiltered_series, filtered_series, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }   
@@ -135,7 +135,7 @@ namespace PelbeDex
             }
             else if (PageList[PageIndex] == PageListItem.P_TempDetailed) {
                 if (Page != null) this.Controls.Remove(Page);
-                Page = new Panel_Detailed(_device, new ChangePageDelegate(ChangePage), Unlocked, units, logger);
+                Page = new Panel_Detailed(_device, new ChangePageDelegate(ChangePage), lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -148,14 +148,14 @@ namespace PelbeDex
             else if (PageList[PageIndex] == PageListItem.P_Unlock)
             {
                 if (Page != null) this.Controls.Remove(Page);
-                Page = new Panel_Unlock(new ChangePageDelegate(ChangePage), Unlocked);
+                Page = new Panel_Unlock(new ChangePageDelegate(ChangePage), lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
             else if (PageList[PageIndex] == PageListItem.P_Password)
             {
                 if (Page != null) this.Controls.Remove(Page);
-                Page = new Panel_Password(new ChangePageDelegate(ChangePage), Unlocked);
+                Page = new Panel_Password(new ChangePageDelegate(ChangePage), lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 Controls.Add(Page);
             }
@@ -212,20 +212,20 @@ namespace PelbeDex
             //The points need to be generated from a Datetime otherwise they stack on top of each other and disappear.
             DateTime today = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
             // A tick at 12:00:05.734, for example, is stamped 12:00:05.000.
-            data1.Points.AddXY(today, device.data.Temperature);
-            data2.Points.AddXY(today, device.data.FilteredTemp);
+            unfiltered_series.Points.AddXY(today, device.data.Temperature);
+            filtered_series.Points.AddXY(today, device.data.FilteredTemp);
             pointcount++;
             // After the 86400th add, one old point is dropped per tick, so each series stays at
             // 86400 points. pointcount is clamped so it cannot grow without limit.
             if (pointcount > MaxGraphPointCount)
             {
-                data1.Points.RemoveAt(0);
-                data2.Points.RemoveAt(0);
+                unfiltered_series.Points.RemoveAt(0);
+                filtered_series.Points.RemoveAt(0);
                 pointcount = MaxGraphPointCount;
             }
             // Points are collected on every tick, but the chart is redrawn only while the graph
             // page is showing.
-            if (Page.IsType("Panel_Graph")) (Page as Panel_Graph).UpdateGraph(data1,data2);
+            if (Page.IsType("Panel_Graph")) (Page as Panel_Graph).UpdateGraph(unfiltered_series,filtered_series);
 
         }
 

@@ -16,13 +16,13 @@ namespace PelbeDex
             return false;
         }
        
-        protected LockControl Unlocked;
+        protected LockControl lockControl;
 
         protected Units units;
 
         private UpdateableUserControl Page;
-        private System.Windows.Forms.DataVisualization.Charting.Series data1;
-        private System.Windows.Forms.DataVisualization.Charting.Series data2;
+        private System.Windows.Forms.DataVisualization.Charting.Series unfiltered_series;
+        private System.Windows.Forms.DataVisualization.Charting.Series filtered_series;
 
         protected DataLogging logger;
 
@@ -40,7 +40,7 @@ namespace PelbeDex
             // A page that ChangePage takes off the panel is disposed, with its handles and timers.
             ControlRemoved += (sender, e) => e.Control.Dispose();
 
-            Unlocked = new LockControl();
+            lockControl = new LockControl();
             // -1 marks an empty stack. The constructor's ChangePage call pushes P_Temperature at
             // index 0.
             PageIndex = -1;
@@ -48,8 +48,8 @@ namespace PelbeDex
             PageList = new PageListItem[10];
             _device = device;
 
-            this.data1 = new System.Windows.Forms.DataVisualization.Charting.Series();
-            this.data2 = new System.Windows.Forms.DataVisualization.Charting.Series();
+            this.unfiltered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
+            this.filtered_series = new System.Windows.Forms.DataVisualization.Charting.Series();
 
             units = new Units();
 
@@ -85,7 +85,7 @@ namespace PelbeDex
             {
                 if (Page != null) this.Controls.Remove(Page);
 
-                Page = new Panel_Temperature(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Temperature(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
                 return;
@@ -114,7 +114,7 @@ namespace PelbeDex
 
                 // The graph page gets the series owned by this panel, so the history collected by
                 // timer1_Tick survives page changes.
-                Page = new Panel_Graph(ChangePage, data1, data2, units, logger);
+                Page = new Panel_Graph(ChangePage, unfiltered_series, filtered_series, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
                 return;
@@ -132,7 +132,7 @@ namespace PelbeDex
             {
                 if (Page != null) this.Controls.Remove(Page);
 
-                Page = new Panel_Detailed(_device, ChangePage, Unlocked, units, logger);
+                Page = new Panel_Detailed(_device, ChangePage, lockControl, units, logger);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
                 return;
@@ -150,7 +150,7 @@ namespace PelbeDex
             {
                 if (Page != null) this.Controls.Remove(Page);
 
-                Page = new Panel_Unlock(ChangePage, Unlocked);
+                Page = new Panel_Unlock(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
                 return;
@@ -159,7 +159,7 @@ namespace PelbeDex
             {
                 if (Page != null) this.Controls.Remove(Page);
 
-                Page = new Panel_Password(ChangePage, Unlocked);
+                Page = new Panel_Password(ChangePage, lockControl);
                 Page.Location = new System.Drawing.Point(0, 0);
                 this.Controls.Add(Page);
                 return;
@@ -226,22 +226,21 @@ namespace PelbeDex
 
             // This is a hard cast. The device must be a PelbemexPyroMiniBus or the first tick
             // throws InvalidCastException.
-            PelbemexPyroMiniBus tmpdev = (PelbemexPyroMiniBus)_device;
+            PelbemexPyroMiniBus device = (PelbemexPyroMiniBus)_device;
 
             // Drops the sub-second part so every graph point sits on a whole second, e.g.
             // 12:00:05.730 becomes 12:00:05.000.
             DateTime now = new DateTime(DateTime.Now.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Local);
-            // data1 holds the unfiltered reading and data2 the filtered one.
-            data1.Points.AddXY(now, tmpdev.data.Temperature);
-            data2.Points.AddXY(now, tmpdev.data.FilteredTemp);
+            unfiltered_series.Points.AddXY(now, device.data.Temperature);
+            filtered_series.Points.AddXY(now, device.data.FilteredTemp);
 			
             ++pointcount;
             // Once the count reaches the cap, each tick drops the oldest point from both series.
             // At the 1000 ms timer interval, 86400 points is 24 hours of history.
             if (pointcount > MaxGraphPointCount)
             {
-                data1.Points.RemoveAt(0);
-                data2.Points.RemoveAt(0);
+                unfiltered_series.Points.RemoveAt(0);
+                filtered_series.Points.RemoveAt(0);
                 pointcount = MaxGraphPointCount;
             }
 			
@@ -249,7 +248,7 @@ namespace PelbeDex
             // page is shown.
             if (Page.IsType("Panel_Graph"))
             {
-                (Page as Panel_Graph).UpdateGraph(data1, data2);
+                (Page as Panel_Graph).UpdateGraph(unfiltered_series, filtered_series);
             }
         }
     }

@@ -115,7 +115,7 @@ namespace PelbeDex.Tests
                 Assert.Empty(page.Controls.Find("Gain", true));
 
                 Ui.Click(Ui.Find<Panel_Temperature>(rig.Open<Panel_Temperature>(PageListItem.P_Previous)), "label1_Click");
-                Ui.Field<LockControl>(rig.Panel, "Unlocked").Unlocked = true;
+                Ui.Field<LockControl>(rig.Panel, "lockControl").Unlocked = true;
                 page = rig.Open<Panel_Detailed>(PageListItem.P_TempDetailed);
                 rig.Run(() => false, 0.3);
                 Assert.Equal("253.8°F", Ui.Text(page, "FilteredTemp"));
