@@ -254,7 +254,7 @@ namespace RalsaRo
             this._ReadData = null;
             this._WriteData = null;
             this._CalReadData = null;
-            this._CalReadData = null;
+            this._CalWriteData = null;
             this._CompReadData = null;
             this._CompWriteData = null;
         }

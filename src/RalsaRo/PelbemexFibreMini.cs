@@ -208,7 +208,7 @@ namespace RalsaRo
             _ReadData = null;
             _WriteData = null;
             _CalReadData = null;
-            _CalReadData = null;
+            _CalWriteData = null;
         }
 
         public byte[] GetReadDataAddress()
