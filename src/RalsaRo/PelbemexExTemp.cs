@@ -282,13 +282,13 @@ namespace RalsaRo
             this._WriteData[(int)extemp_index_t.iReflectedTemp + 1] = (byte)(((ushort)(short)Math.Round(ReflectedTemp * 10)) >> 8);
             if (ReflectedTempEnable)
             {
-                this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)((ushort)this.data.SystemStatus | 0x80);
-                this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
+                this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)(this.data.SystemStatus | (int)status_flags_t.TB_EN_f);
+                this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
             }
             else
             {
-                this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)((ushort)this.data.SystemStatus & (~0x80));
-                this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
+                this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)(this.data.SystemStatus & ~(int)status_flags_t.TB_EN_f);
+                this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
             }
 
             // Later writes build on the staged status until the next poll reads it back.
@@ -494,19 +494,19 @@ namespace RalsaRo
             switch (HoldMode)
             {
                 case ProcessingType.HoldPeak:
-                    this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)(((ushort)this.data.SystemStatus | 0x0C));
-                    this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
+                    this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)(this.data.SystemStatus | (int)status_flags_t.PK_VL_f | (int)status_flags_t.HOLDP_f);
+                    this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
                     break;
 
                 case ProcessingType.HoldValley:
-                    this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)(((ushort)this.data.SystemStatus & (~0x08)) | 0x04);
-                    this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
+                    this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)((this.data.SystemStatus & ~(int)status_flags_t.PK_VL_f) | (int)status_flags_t.HOLDP_f);
+                    this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
                     break;
 
                 case ProcessingType.HoldOff:
                 default:
-                    this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)(((ushort)this.data.SystemStatus & (~0x04)) | 0x08);
-                    this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)((ushort)this.data.SystemStatus >> 8);
+                    this._WriteData[(int)extemp_index_t.iSystemStatus + 0] = (byte)((this.data.SystemStatus & ~(int)status_flags_t.HOLDP_f) | (int)status_flags_t.PK_VL_f);
+                    this._WriteData[(int)extemp_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
                     break;
             }
 
@@ -796,15 +796,15 @@ namespace RalsaRo
                 this.data.AveragePeriod = (float)((ushort)((_ReadData[(int)extemp_index_t.iAveragePeriod + 1] << 8) + _ReadData[(int)extemp_index_t.iAveragePeriod])) / 4;
 
                 // hold mode
-                if ((this.data.SystemStatus & 0x0004) == 0) this.data.HoldMode = ProcessingType.HoldOff;
+                if ((this.data.SystemStatus & (int)status_flags_t.HOLDP_f) == 0) this.data.HoldMode = ProcessingType.HoldOff;
                 else
                 {
-                    if ((this.data.SystemStatus & 0x0008) != 0) this.data.HoldMode = ProcessingType.HoldPeak;
+                    if ((this.data.SystemStatus & (int)status_flags_t.PK_VL_f) != 0) this.data.HoldMode = ProcessingType.HoldPeak;
                     else this.data.HoldMode = ProcessingType.HoldValley;
                 }
 
                 //reflected on / off
-                if ((this.data.SystemStatus & 0x0080) != 0) this.data.ReflectedOnOff = 1;
+                if ((this.data.SystemStatus & (int)status_flags_t.TB_EN_f) != 0) this.data.ReflectedOnOff = 1;
                 else this.data.ReflectedOnOff = 0;
 
                 this.data.HoldPeriod = (float)((ushort)((_ReadData[(int)extemp_index_t.iHoldPeriod + 1] << 8) + _ReadData[(int)extemp_index_t.iHoldPeriod])) / 4;

@@ -213,12 +213,12 @@ namespace RalsaRo
             // a poll has succeeded.
             if (ReflectedTempEnable)
             {
-                _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus | (1 << 7));
+                _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus | (int)status_flags_t.TB_EN_f);
                 _WriteData[(int)pyrobus_index_t.iSystemStatus + 1] = (byte)(data.SystemStatus >> 8);
             }
             else
             {
-                _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus & ~(1 << 7));
+                _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus & ~(int)status_flags_t.TB_EN_f);
                 _WriteData[(int)pyrobus_index_t.iSystemStatus + 1] = (byte)(data.SystemStatus >> 8);
             }
 
@@ -383,24 +383,24 @@ namespace RalsaRo
                 case ProcessingType.HoldOff:
                     // Bit 2 enables hold and bit 3 selects peak (set) or valley (clear). Process
                     // reads the mode back from these same two bits.
-                    _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus & ~(1 << 2)); //Clear Enable
+                    _WriteData[(int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus & ~(int)status_flags_t.HOLDP_f); //Clear Enable
                     // HoldOff still sets the peak bit. Process ignores bit 3 whenever bit 2 is
                     // clear.
-                    _WriteData[(int)pyrobus_index_t.iSystemStatus] |= (1 << 3); //Set Peak
+                    _WriteData[(int)pyrobus_index_t.iSystemStatus] |= (int)status_flags_t.PK_VL_f; //Set Peak
                     _WriteData[(int)pyrobus_index_t.iSystemStatus + 1] = (byte)(data.SystemStatus >> 8);
                     break;
 
                 case ProcessingType.HoldPeak:
                     _WriteData[
-                        (int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus | (1 << 3) | (1 << 2)); //Set Enable and Peak
+                        (int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus | (int)status_flags_t.PK_VL_f | (int)status_flags_t.HOLDP_f); //Set Enable and Peak
                     _WriteData[(int)pyrobus_index_t.iSystemStatus + 1] = (byte)(data.SystemStatus >> 8);
                     break;
 
                 case ProcessingType.HoldValley:
                     _WriteData[
-                        (int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus & ~(1 << 3)); //Clear Peak
+                        (int)pyrobus_index_t.iSystemStatus] = (byte)(data.SystemStatus & ~(int)status_flags_t.PK_VL_f); //Clear Peak
                     _WriteData[
-                         (int)pyrobus_index_t.iSystemStatus] |= (byte)(1 << 2); //Set Enable
+                         (int)pyrobus_index_t.iSystemStatus] |= (byte)status_flags_t.HOLDP_f; //Set Enable
                     _WriteData[(int)pyrobus_index_t.iSystemStatus + 1] = (byte)(data.SystemStatus >> 8);
                     break;
             }
@@ -702,11 +702,11 @@ namespace RalsaRo
 
                 // Bit 2 clear means hold is off. Otherwise bit 3 picks peak (set) or valley
                 // (clear).
-                if ((data.SystemStatus & 4) == 0)
+                if ((data.SystemStatus & (int)status_flags_t.HOLDP_f) == 0)
                 {
                     data.HoldMode = ProcessingType.HoldOff;
                 }
-                else if ((data.SystemStatus & 8) != 0)
+                else if ((data.SystemStatus & (int)status_flags_t.PK_VL_f) != 0)
                 {
                     data.HoldMode = ProcessingType.HoldPeak;
                 }
@@ -715,7 +715,7 @@ namespace RalsaRo
                     data.HoldMode = ProcessingType.HoldValley;
                 }
 
-                if ((data.SystemStatus & (1 << 7)) != 0)
+                if ((data.SystemStatus & (int)status_flags_t.TB_EN_f) != 0)
                 {
                     data.ReflectedOnOff = 1;
                 }

@@ -229,12 +229,12 @@ namespace RalsaRo
             // failures is written back as it stands.
             if (ReflectedTempEnable)
             {
-                this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(this.data.SystemStatus | 0x0080);
+                this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(this.data.SystemStatus | (int)status_flags_t.TB_EN_f);
                 this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
             }
             else
             {
-                this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(this.data.SystemStatus & 0xFF7F);
+                this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(this.data.SystemStatus & ~(int)status_flags_t.TB_EN_f);
                 this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
             }
 
@@ -390,15 +390,15 @@ namespace RalsaRo
             switch (HoldMode)
             {
                 case ProcessingType.HoldPeak:
-                    this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(data.SystemStatus | 0x000C);
+                    this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)(data.SystemStatus | (int)status_flags_t.PK_VL_f | (int)status_flags_t.HOLDP_f);
                     this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
                     break;
                 case ProcessingType.HoldValley:
-                    this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)((this.data.SystemStatus & 0xFFF7) | 0x0004);
+                    this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)((this.data.SystemStatus & ~(int)status_flags_t.PK_VL_f) | (int)status_flags_t.HOLDP_f);
                     this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
                     break;
                 default:
-                    this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)((this.data.SystemStatus & 0xFFFB) | 0x0008);
+                    this._WriteData[(int)pyromini_index_t.iSystemStatus] = (byte)((this.data.SystemStatus & ~(int)status_flags_t.HOLDP_f) | (int)status_flags_t.PK_VL_f);
                     this._WriteData[(int)pyromini_index_t.iSystemStatus + 1] = (byte)(this.data.SystemStatus >> 8);
                     break;
             }
@@ -763,13 +763,13 @@ namespace RalsaRo
                 this.data.SystemStatus = (UInt16)((this._ReadData[(int)pyromini_index_t.iSystemStatus + 1] << 8) + this._ReadData[(int)pyromini_index_t.iSystemStatus + 0]);
                 this.data.AveragePeriod = (float)((this._ReadData[(int)pyromini_index_t.iAveragePeriod + 1] << 8) + this._ReadData[(int)pyromini_index_t.iAveragePeriod + 0]) / 20;
                 this.data.HoldPeriod = (float)((this._ReadData[(int)pyromini_index_t.iHoldPeriod + 1] << 8) + this._ReadData[(int)pyromini_index_t.iHoldPeriod + 0]) / 20;
-                if ((this.data.SystemStatus & 0x0004) == 0)
+                if ((this.data.SystemStatus & (int)status_flags_t.HOLDP_f) == 0)
                     this.data.HoldMode = ProcessingType.HoldOff;
-                else if ((this.data.SystemStatus & 0x0008) != 0)
+                else if ((this.data.SystemStatus & (int)status_flags_t.PK_VL_f) != 0)
                     this.data.HoldMode = ProcessingType.HoldPeak;
                 else
                     this.data.HoldMode = ProcessingType.HoldValley;
-                if ((this.data.SystemStatus & 0x0080) != 0)
+                if ((this.data.SystemStatus & (int)status_flags_t.TB_EN_f) != 0)
                     this.data.ReflectedOnOff = 1;
                 else
                     this.data.ReflectedOnOff = 0;
