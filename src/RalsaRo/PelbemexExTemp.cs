@@ -200,7 +200,7 @@ namespace RalsaRo
             InterfaceRequest normal_task = new InterfaceRequest();
             normal_task.command = (byte)Interface_Commands.MB_RD;
             normal_task.slave = SlaveAddress;
-            normal_task.address1 = 0;
+            normal_task.address1 = (int)extemp_address_t.aModbusAddr;
             normal_task.data1 = this._ReadData;
             normal_task.index1 = 0;
             // (0x2C - 0x00 + 2) / 2 = 23 registers, i.e. 46 bytes, which exactly fills _ReadData.
@@ -215,7 +215,7 @@ namespace RalsaRo
             InterfaceRequest cal_task = new InterfaceRequest();
             cal_task.command = (byte)Interface_Commands.MB_RD;
             cal_task.slave = SlaveAddress;
-            cal_task.address1 = 0x3E;
+            cal_task.address1 = (int)extemp_cal_address_t.aDACA_Lo;
             cal_task.data1 = this._CalReadData;
             cal_task.index1 = 0;
             // (0x1C - 0x00 + 2) / 2 = 15 registers, matching the 30-byte cal buffer; if iMode
@@ -231,7 +231,7 @@ namespace RalsaRo
             InterfaceRequest comp_task = new InterfaceRequest();
             comp_task.command = (byte)Interface_Commands.MB_RD;
             comp_task.slave = SlaveAddress;
-            comp_task.address1 = 0x74;
+            comp_task.address1 = (int)extemp_comp_address_t.aCOMP_GAIN;
             comp_task.data1 = this._CompReadData;
             comp_task.index1 = 0;
             // Uses +4 rather than +2 because V_COMP is 32 bits wide: (4 - 0 + 4) / 2 = 4
@@ -301,7 +301,7 @@ namespace RalsaRo
             ir.command = (byte)Interface_Commands.MB_RW;
             ir.data1 = this._ReadData;
             ir.index1 = 0;
-            ir.address1 = 0;
+            ir.address1 = (int)extemp_address_t.aModbusAddr;
             ir.quantity1 = 23;
             ir.data2 = this._WriteData;
             ir.index2 = (int)extemp_index_t.iEmissivity;
@@ -329,7 +329,7 @@ namespace RalsaRo
             ir.command = (byte)Interface_Commands.MB_RW;
             ir.data1 = this._ReadData;
             ir.index1 = 0;
-            ir.address1 = 0;
+            ir.address1 = (int)extemp_address_t.aModbusAddr;
             ir.quantity1 = 23;
             ir.data2 = this._WriteData;
             ir.index2 = (int)extemp_index_t.iT_Low;
@@ -386,8 +386,8 @@ namespace RalsaRo
             ir.data2 = this._WriteData;
             // Writes two registers starting at 2, where the data block holds the sensor id, taken
             // from _WriteData bytes 2..5.
-            ir.index2 = 2;
-            ir.address2 = 2;
+            ir.index2 = (int)extemp_index_t.iSensorid;
+            ir.address2 = (int)extemp_address_t.aSensorid;
             ir.quantity2 = 2;
             ir.repeat = false;
             ir.attempt = 0;
@@ -542,7 +542,7 @@ namespace RalsaRo
             ir.command = (byte)Interface_Commands.MB_RW;
             ir.data1 = this._ReadData;
             ir.index1 = 0;
-            ir.address1 = 0;
+            ir.address1 = (int)extemp_address_t.aModbusAddr;
             ir.quantity1 = 23;
             ir.data2 = this._WriteData;
             ir.index2 = (int)extemp_index_t.iSystemStatus;

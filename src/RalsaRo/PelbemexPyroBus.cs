@@ -142,7 +142,7 @@ namespace RalsaRo
              */
             R1.command = (byte) Interface_Commands.MB_RD;
             R1.slave = SlaveAddress;
-            R1.address1 = 0;
+            R1.address1 = (ushort)pyrobus_address_t.aModbusAddr;
             R1.data1 = _ReadData;
             R1.index1 = 0;
             R1.quantity1 = 14;
@@ -159,7 +159,7 @@ namespace RalsaRo
             var Cal = new InterfaceRequest();
             Cal.command = (byte) Interface_Commands.MB_RD;
             Cal.slave = SlaveAddress;
-            Cal.address1 = 0X0020;
+            Cal.address1 = (ushort)pyrobus_cal_address_t.aGain;
             Cal.data1 = _CalReadData;
             Cal.index1 = 0;
             Cal.quantity1 = 12;
