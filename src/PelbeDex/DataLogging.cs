@@ -59,8 +59,7 @@ namespace PelbeDex
 
             // Fires 0.5 to 1.5 s from now, e.g. at 300 ms past the second it waits 1200 ms, so
             // ticks land near the next half second.
-            int interval = 1500 - DateTime.Now.Millisecond;     // force timeout in 1.5 seconds - then adjust accordingly
-            _timer = new System.Timers.Timer(interval);
+            _timer = new System.Timers.Timer(1500 - DateTime.Now.Millisecond);     // force timeout in 1.5 seconds - then adjust accordingly
             _timer.Elapsed += new System.Timers.ElapsedEventHandler(_Timeout);
             _timer.AutoReset = false;
             _timer.Enabled = true;
@@ -92,9 +91,8 @@ namespace PelbeDex
 
 
             // and do this to "align" with the next second
-            int interval = 1500 - DateTime.Now.Millisecond;     // force timeout in 1.5 seconds - then adjust accordingly
             // AutoReset is off; setting Interval here restarts the one-shot timer.
-            _timer.Interval = interval;
+            _timer.Interval = 1500 - DateTime.Now.Millisecond;     // force timeout in 1.5 seconds - then adjust accordingly
         }
 
         public Boolean IsLogging()
@@ -174,8 +172,7 @@ namespace PelbeDex
             Log();      //  logs first sample
 
             // align the timer to the next 1 second
-            int interval = 1500 - DateTime.Now.Millisecond;     // force timeout in 1.5 seconds - then adjust accordingly
-            _timer.Interval = interval;
+            _timer.Interval = 1500 - DateTime.Now.Millisecond;     // force timeout in 1.5 seconds - then adjust accordingly
 
 
             return 0;

@@ -249,18 +249,15 @@ namespace PelbeDex
             // 500; at 800 ms gives 700, next near 1500; at 600 ms gives 400, next near 1000.
             if (System.DateTime.Now.Millisecond < 250)
             {
-                int interval = 500 - System.DateTime.Now.Millisecond;
-                timer1.Interval = interval;
+                timer1.Interval = 500 - System.DateTime.Now.Millisecond;
             }
             else if (System.DateTime.Now.Millisecond > 750)
             {
-                int interval = 1500 - System.DateTime.Now.Millisecond;
-                timer1.Interval = interval;
+                timer1.Interval = 1500 - System.DateTime.Now.Millisecond;
             }
             else
             {
-                int interval = 1000 - System.DateTime.Now.Millisecond;
-                timer1.Interval = interval;
+                timer1.Interval = 1000 - System.DateTime.Now.Millisecond;
             }
 
             // Toggled once per tick, so the logging icon blinks at half the tick rate; UpdateData
