@@ -299,7 +299,7 @@ namespace PelbeDex
         /// </summary>
         public float ToDegF(float TempC)
         {
-            return (float)((TempC * 9 / 5) + 32);
+            return (TempC * 9 / 5) + 32;
         }
         
         public bool IsDegC()
@@ -315,7 +315,7 @@ namespace PelbeDex
             if (_degC == true)
                 return TempC;
 
-            return(float)(((float)TempC * 9 / 5) + 32);
+            return (TempC * 9 / 5) + 32;
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace PelbeDex
             if (_degC == true)
                 return Temp;
 
-            return (float)(((float)(Temp - 32)) / 9 * 5);
+            return (Temp - 32) / 9 * 5;
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace PelbeDex
             if (_degC == true)
                 return TempC;
 
-            return (float)((float)TempC * 9 / 5);
+            return TempC * 9 / 5;
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace PelbeDex
             if (_degC == true)
                 return Temp;
 
-            return (float)((float)Temp / 9 * 5);
+            return Temp / 9 * 5;
         }
 
         public string UnitString()

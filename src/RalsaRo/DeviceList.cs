@@ -20,7 +20,7 @@ namespace RalsaRo
 			this.description = "";
 			this.device = null;
 			this.address = 0;
-			this.id = (int)(-1);
+			this.id = -1;
 		}
 
 		public ConnectedDevice(string Description, GenericModbusDevice Device, int Address)
@@ -31,7 +31,7 @@ namespace RalsaRo
 			/// Modbus Address
 			/// </summary>
 			this.address = Address;
-			this.id = (int)(-1);
+			this.id = -1;
 		}
 	}
 
